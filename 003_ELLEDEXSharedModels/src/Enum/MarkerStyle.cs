@@ -1,0 +1,10 @@
+namespace ELLEDEX.Shared.Models.Enum;
+
+/// <summary>
+/// Colour or grey marker styles.
+/// </summary>
+public enum MarkerStyle
+{
+    Color,
+    Grey
+}
