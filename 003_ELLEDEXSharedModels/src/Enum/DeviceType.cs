@@ -8,5 +8,6 @@ public enum DeviceType
     Unknown = 0,
     Android = 1,
     IOS = 2,
-    WEB = 3
+    WEB = 3,
+    Desktop = 4
 }

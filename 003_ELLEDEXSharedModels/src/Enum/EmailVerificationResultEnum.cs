@@ -9,5 +9,8 @@ public enum EmailVerificationResultEnum
     Expired = 1,
     Invalid = 2,
     Cancelled = 3,
-    Issue = 4
+    Issue = 4,
+    Valid = Verified,
+    Canceled = Cancelled,
+    Error = Issue
 }

@@ -7,5 +7,8 @@ public enum ForecastRating
 {
     Sad = -1,
     Neutral = 0,
-    Happy = 1
+    Happy = 1,
+    Bad = Sad,
+    Normal = Neutral,
+    Good = Happy
 }

@@ -6,5 +6,7 @@ namespace ELLEDEX.Shared.Models.Enum;
 public enum MarkerStyle
 {
     Color,
-    Grey
+    Grey,
+    Default = Color,
+    HighLowSame = Grey
 }

@@ -10,5 +10,11 @@ public enum LSNameEnum
     DotsLayer,
     DotsSource,
     FilteredLayer,
-    FilteredSource
+    FilteredSource,
+    LayerRegion = PriceLayer,
+    SourceRegion = PriceSource,
+    Layer = DotsLayer,
+    Source = DotsSource,
+    LayerRegionPriceFiltered = FilteredLayer,
+    SourceRegionPriceFiltered = FilteredSource
 }

@@ -1,0 +1,7 @@
+namespace ELLEDEX.Shared.Models.Site;
+
+public class PriceRevealCallback
+{
+    public int SiteId { get; set; }
+    public bool bPublic { get; set; }
+}
