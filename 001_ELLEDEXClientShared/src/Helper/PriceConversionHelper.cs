@@ -11,7 +11,7 @@ public static class PriceConversionHelper
     /// <param name="price">The decimal price to convert.</param>
     /// <returns>An integer representation of the price.</returns>
     /// <exception cref="OverflowException">Thrown if the converted value is out of the range of a 32-bit signed integer.</exception>
-    public static int DecimalToInt(in decimal price)
+    public static int DecimalToInt(this in decimal price)
     {
         // Convert.ToInt32 rounds to even, so 1.25 times 10 gives 12.5 and then 12, and fractions
         // below a tenth are lost.
@@ -24,7 +24,7 @@ public static class PriceConversionHelper
     /// <param name="val">The decimal value to convert.</param>
     /// <param name="intVal">When this method returns, contains the integer value if the conversion was successful. Otherwise, it contains the default value (0).</param>
     /// <returns>true if the conversion was successful; otherwise, false.</returns>
-    public static bool TryDecimalToInt(in decimal val, out int intVal)
+    public static bool TryDecimalToInt(this in decimal val, out int intVal)
     {
         decimal tempVal = val * 10;
 
@@ -45,6 +45,6 @@ public static class PriceConversionHelper
     /// </summary>
     /// <param name="price">The price to convert, expressed as an integer.</param>
     /// <returns>The converted price as a decimal.</returns>
-    public static decimal IntToDecimal(in int price) =>
+    public static decimal IntToDecimal(this in int price) =>
         (decimal)price / 10.0m;
 }

@@ -84,7 +84,7 @@ namespace ELLEDEX.Client.Shared.Pages
         /// </summary>
         private async Task OnClickDeleteAccount()
         {
-            var confirm = await DialogDeleteAccountConfirmation.Show();
+            var confirm = await DialogDeleteAccountConfirmation.ShowAsync();
 
             // Show returns a nullable bool. A dialog closed without choosing (null) is treated the
             // same as Cancel (false), so only an explicit Yes goes on to delete.

@@ -138,10 +138,10 @@ public class FAQs : ComponentBase
                 // change handler, closing the panel by its header would leave regionsExpanded
                 // true. The next click on the Region link would then set it to false and not open
                 // the panel.
-                panels.AddAttribute(47, "IsExpanded", regionsExpanded);
+                panels.AddAttribute(47, "Expanded", regionsExpanded);
                 // This keeps the field in step when the user toggles the panel directly, so
                 // ExpandRegions always flips the panel's actual state.
-                panels.AddAttribute(48, "IsExpandedChanged", EventCallback.Factory.Create<bool>(this, value => { regionsExpanded = value; }));
+                panels.AddAttribute(48, "ExpandedChanged", EventCallback.Factory.Create<bool>(this, value => { regionsExpanded = value; }));
                 panels.AddAttribute(49, "ChildContent", (RenderFragment)(panel =>
                 {
                     panel.AddMarkupContent(50, "\r\n                    As you move around the ElroZa map you will see the price bands change as you move from Region to Region.\r\n                    These Regions were implemented to give the price at each service station relevance to the prices within its\r\n                    wider surrounds. While great care was used in setting up these regions to keep them in line with logical and\r\n                    well-known boundaries we are always open to improvement. We would love to hear your view via email.\r\n                ");
@@ -296,8 +296,8 @@ public class FAQs : ComponentBase
             panels.AddAttribute(134, "Text", "ElroZa Regions");
             // This is the same two-way binding as the Regions panel in the other branch, and it
             // needs the change handler for the same reason.
-            panels.AddAttribute(135, "IsExpanded", regionsExpanded);
-            panels.AddAttribute(136, "IsExpandedChanged", EventCallback.Factory.Create<bool>(this, value => { regionsExpanded = value; }));
+            panels.AddAttribute(135, "Expanded", regionsExpanded);
+            panels.AddAttribute(136, "ExpandedChanged", EventCallback.Factory.Create<bool>(this, value => { regionsExpanded = value; }));
             panels.AddAttribute(137, "ChildContent", (RenderFragment)(panel =>
             {
                 panel.AddMarkupContent(138, "\r\n                    As you move around the ElroZa map you will see the price bands change as you move from Region to Region.\r\n                    These Regions were implemented to give the price at each petrol station relevance to the prices within its\r\n                    wider surrounds. While great care was used in setting up these regions to keep them in line with logical and\r\n                    well-known boundaries, we are always open to improvement. We would love to hear your view via email.\r\n                ");

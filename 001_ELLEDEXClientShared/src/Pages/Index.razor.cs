@@ -2,8 +2,6 @@ using Blazor.Mapbox.Models;
 using MudBlazor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
-using ELLEDEX.Client.Shared.Layout;
-using ELLEDEX.Shared.Models.Notification;
 using ELLEDEX.Shared.Models.PriceBand;
 using ELLEDEX.Shared.Models.Site;
 using ELLEDEX.Client.Shared.Services.Interface;
@@ -12,12 +10,10 @@ using ELLEDEX.Shared.Models;
 using ELLEDEX.Client.Shared.Shared;
 using System.Text.RegularExpressions;
 using ELLEDEX.Shared.Models.BrandFilter;
-using ELLEDEX.Client.Shared.Models.Messaging;
 using ELLEDEX.Client.Shared.Resources;
 using ELLEDEX.Client.Shared.Shared.Dialogs;
 using ELLEDEX.Shared.Models.Options;
 using Microsoft.Extensions.Localization;
-using ELLEDEX.Shared.Models.Extensions;
 using ELLEDEX.Shared.Models.Enum;
 
 namespace ELLEDEX.Client.Shared.Pages
@@ -85,7 +81,10 @@ namespace ELLEDEX.Client.Shared.Pages
         private readonly MudBlazor.Breakpoint[] WEB_VIEW_SIZES = { MudBlazor.Breakpoint.Md, MudBlazor.Breakpoint.Lg, MudBlazor.Breakpoint.Xl, MudBlazor.Breakpoint.Xxl };
 
         // Unique ID for Fuel select responsiveness subscription.
-        private Guid _fuelSelectSubscription;
+        private readonly Guid _fuelSelectSubscription = Guid.NewGuid();
+
+        [Inject]
+        private IBrowserViewportService _browserViewportService { get; set; } = default!;
 
         /// <summary>
         /// True once the mobile geocoder has been added for the current search view.
@@ -190,9 +189,9 @@ namespace ELLEDEX.Client.Shared.Pages
                     }
 
                     // Subscribe to fuel select breakpoint updates.
-                    _fuelSelectSubscription = (await _fuelSelectHidden.BreakpointService.Subscribe(async bp =>
+                    await _browserViewportService.SubscribeAsync(_fuelSelectSubscription, async args =>
                     {
-                        if (WEB_VIEW_SIZES.Contains(bp))
+                        if (WEB_VIEW_SIZES.Contains(args.Breakpoint))
                         {
                             _showExtendedSiteDetails = false;
                             _mapDivClass = "map-wrapper";
@@ -211,14 +210,14 @@ namespace ELLEDEX.Client.Shared.Pages
                             // geocoder again.
                             _webMapBoxControlAttached = false;
                         }
-                    })).SubscriptionId;
+                    }, fireImmediately: false);
                 } catch (Exception)
                 {
                 }
             }
 
             // Check the current browser breakpoint.
-            var breakpoint = await _fuelSelectHidden.BreakpointService.GetBreakpoint();
+            var breakpoint = await _browserViewportService.GetCurrentBreakpointAsync();
 
             // If web view has been confirmed then skip this whole bit.
             if (!WEB_VIEW_SIZES.Contains(breakpoint))
@@ -266,9 +265,9 @@ namespace ELLEDEX.Client.Shared.Pages
         public async ValueTask DisposeAsync()
         {
             // When the subscription was never made, the id is the default Guid.
-            if (_fuelSelectHidden != null && _fuelSelectHidden?.BreakpointService != null)
+            if (_fuelSelectHidden != null)
             {
-                await _fuelSelectHidden.BreakpointService.Unsubscribe(_fuelSelectSubscription);
+                await _browserViewportService.UnsubscribeAsync(_fuelSelectSubscription);
             }
         }
 
@@ -446,7 +445,7 @@ namespace ELLEDEX.Client.Shared.Pages
             await _pricingMap.BrandFilterChange(brands);
         }
 
-        private void OnSiteDetailsSwipe(SwipeDirection direction)
+        private void OnSiteDetailsSwipe(SwipeEventArgs e)
         {
         }
 

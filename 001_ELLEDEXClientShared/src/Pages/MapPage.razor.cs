@@ -1,5 +1,4 @@
 using ELLEDEX.Client.Shared.Resources;
-using ELLEDEX.Shared.Dtos;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Microsoft.AspNetCore.WebUtilities;

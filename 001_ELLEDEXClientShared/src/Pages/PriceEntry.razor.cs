@@ -70,7 +70,7 @@ public partial class PriceEntry
 
     private PriceEntrySite PriceEntrySite { get; set; } = default!;
 
-    private SiteDetails? SiteDetails { get; set; }
+    private PricingRegionSite? SiteDetails { get; set; }
 
     public CultureInfo Culture { get => CultureInfo.InvariantCulture; }
 
@@ -350,7 +350,7 @@ public partial class PriceEntry
 
         if (FilesExceedMaxSize.Any())
         {
-            var confirmResult = await DialogMaxFileSizeConfirmation.Show();
+            var confirmResult = await DialogMaxFileSizeConfirmation.ShowAsync();
 
             // A null dialog result counts as consent, so only an explicit false cancels the
             // upload.
@@ -592,14 +592,14 @@ public partial class PriceEntry
         {
             MaxWidth = MaxWidth.Medium,
             FullWidth = true,
-            DisableBackdropClick = true,
+            BackdropClick = false,
             FullScreen = false,
             CloseButton = true
         };
 
         var dialog = await Dialog.Show<FuelSelectDialog<SiteFuel>>("Select Fuels", parameters, options).Result;
 
-        if (!dialog.Cancelled)
+        if (!dialog.Canceled)
         {
             // Add fuel to price entry site fuel collection none checked for price input
             // So we can see what fuels to remove

@@ -14,22 +14,22 @@ namespace ELLEDEX.Client.Shared.Pages
         [Inject]
         IStringLocalizer<Global> _L { get; set; } = default!;
         [Inject]
-        IBreakpointService BreakpointListener { get; set; } = default!;
+        IBrowserViewportService BreakpointListener { get; set; } = default!;
 
         /// <summary>
         /// Subscription id kept only so DisposeAsync can unsubscribe.
         /// </summary>
-        private Guid _subscriptionId;
+        private readonly Guid _subscriptionId = Guid.NewGuid();
         private bool _serviceIsReady;
         private bool _showMobileView;
 
-        private void Update(Breakpoint currentBreakpoint)
+        private async Task Update(Breakpoint currentBreakpoint)
         {
             // Breakpoint callbacks can fire before the subscription result is stored, so they are
             // ignored until then.
             if (!_serviceIsReady)
                 return;
-            _showMobileView = BreakpointListener.IsMediaSize(Breakpoint.SmAndDown, currentBreakpoint);
+            _showMobileView = await BreakpointListener.IsBreakpointWithinReferenceSizeAsync(Breakpoint.SmAndDown, currentBreakpoint);
         }
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -38,9 +38,9 @@ namespace ELLEDEX.Client.Shared.Pages
             {
                 // Subscribing here, after the first render, keeps the breakpoint listener out of
                 // prerendering; only breakpoint changes are reported, at most every 250 ms.
-                var subscription = await BreakpointListener.Subscribe(breakpoint =>
+                await BreakpointListener.SubscribeAsync(_subscriptionId, async args =>
                 {
-                    Update(breakpoint);
+                    await Update(args.Breakpoint);
                     // The callback may run outside the renderer's context, so the re-render is
                     // marshalled through InvokeAsync.
                     InvokeAsync(StateHasChanged);
@@ -48,19 +48,18 @@ namespace ELLEDEX.Client.Shared.Pages
                 {
                     ReportRate = 250,
                     NotifyOnBreakpointOnly = true
-                });
-                _subscriptionId = subscription.SubscriptionId;
+                }, fireImmediately: false);
                 _serviceIsReady = true;
                 // The first render always used the wide layout, so apply the current breakpoint
                 // and re-render.
-                Update(subscription.Breakpoint);
+                await Update(await BreakpointListener.GetCurrentBreakpointAsync());
                 StateHasChanged();
             }
             await base.OnAfterRenderAsync(firstRender);
         }
         public async ValueTask DisposeAsync()
         {
-            await BreakpointListener.Unsubscribe(_subscriptionId);
+            await BreakpointListener.UnsubscribeAsync(_subscriptionId);
         }
     }
 }

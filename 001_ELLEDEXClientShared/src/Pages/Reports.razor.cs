@@ -49,7 +49,7 @@ namespace ELLEDEX.Client.Shared.Pages
         {
             _configuration = new ChartConfiguration() {
                 ShowMetroTab = _settings.ShowMetroTab,
-                ShowRegionalTab = _settings.ShowForecastFaces,
+                ShowRegionalTab = _settings.ShowRegionalTab,
                 ForecastTabText = _settings.ForecastTabText,
                 ShowLastHighLastLow = _settings.ShowLastHighLastLow,
                 ShowForecastFaces = _settings.ShowForecastFaces

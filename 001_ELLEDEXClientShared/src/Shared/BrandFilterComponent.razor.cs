@@ -197,7 +197,7 @@ public class BrandFilterComponent : ComponentBase
 
     private string GetBrandFilterStyle()
     {
-        var color = (string)_themeProvider.Theme.Palette.PrimaryDarken;
+        var color = (string)_themeProvider.Theme.PaletteLight.PrimaryDarken;
         return "background-color:"+color+";";
     }
 

@@ -59,7 +59,10 @@ public partial class DailyAvgGraph
 
     #region Sizes
     private MudHidden dailyAvgHidden;
-    private Guid dailyAvgSubscription;
+    private readonly Guid dailyAvgSubscription = Guid.NewGuid();
+
+    [Inject]
+    private IBrowserViewportService _browserViewportService { get; set; }
     private readonly Breakpoint[] WEB_VIEW_SIZES = { Breakpoint.Xl, Breakpoint.Xxl, Breakpoint.Md, Breakpoint.Lg };
 
     #endregion
@@ -90,10 +93,10 @@ public partial class DailyAvgGraph
         {
             // Runs after the first render because dailyAvgHidden is assigned through @ref, which
             // is only set once the component has rendered.
-            SetInitialChartStep(await dailyAvgHidden.BreakpointService.GetBreakpoint());
+            SetInitialChartStep(await _browserViewportService.GetCurrentBreakpointAsync());
 
-            dailyAvgSubscription = (await dailyAvgHidden.BreakpointService
-                                                           .Subscribe(async bp =>
+            await _browserViewportService
+                                                           .SubscribeAsync(dailyAvgSubscription, async args =>
                                                            {
                                                                // Chart resize jolts before settling on new size which
                                                                // but this removes the jolting and the delay is not noticable
@@ -101,14 +104,13 @@ public partial class DailyAvgGraph
                                                                // Wide breakpoints label every 7th date and narrower
                                                                // ones every 14th, keeping the date labels from
                                                                // overlapping.
-                                                               _step = WEB_VIEW_SIZES.Contains(bp) ? 7 : 14;
+                                                               _step = WEB_VIEW_SIZES.Contains(args.Breakpoint) ? 7 : 14;
                                                                // The chart is refreshed before the re-render so it
                                                                // redraws at the new size along with the new label
                                                                // step.
                                                                _chartUi.Refresh();
                                                                await InvokeAsync(StateHasChanged);
-                                                           }))
-                                                           .SubscriptionId;
+                                                           }, fireImmediately: false);
         }
 
         await base.OnAfterRenderAsync(firstRender);
@@ -118,7 +120,7 @@ public partial class DailyAvgGraph
     {
         // Without unsubscribing, the breakpoint callback keeps firing after disposal and calls
         // _chartUi.Refresh on a chart that is gone.
-        await dailyAvgHidden.BreakpointService.Unsubscribe(dailyAvgSubscription);
+        await _browserViewportService.UnsubscribeAsync(dailyAvgSubscription);
     }
 
     protected override async Task OnInitializedAsync()
@@ -135,7 +137,7 @@ public partial class DailyAvgGraph
         // Line colours are rebuilt from the active palette each time parameters are set, so
         // switching between light and dark mode recolours the series; chip colours use the enum
         // and follow the theme on their own.
-        Palette pr = _themeProvider.IsDarkMode ? _themeProvider.Theme.PaletteDark : _themeProvider.Theme.Palette;
+        Palette pr = _themeProvider.IsDarkMode ? _themeProvider.Theme.PaletteDark : _themeProvider.Theme.PaletteLight;
 
         CHIP_COLOR_LIST = new List<Color> { Color.Primary, Color.Secondary, Color.Success, Color.Error, Color.Info, Color.Warning };
 
@@ -217,7 +219,7 @@ public partial class DailyAvgGraph
             // Categories come from the first fuel series only, so every other series is plotted
             // against these dates by index; a series with a different set of dates lines up
             // against the wrong labels.
-            vr = _graphPointsData.Values.First().Select(gp => gp.Date.ToString("dd/ELLEDEX"));
+            vr = _graphPointsData.Values.First().Select(gp => gp.Date.ToString("dd/MM"));
         }
 
         return vr;
@@ -440,7 +442,7 @@ public partial class DailyAvgGraph
     /// </summary>
     private string GetLineColor(int i)
     {
-        var lineColor = _themeProvider.Theme.Palette.Primary.Value;
+        var lineColor = _themeProvider.Theme.PaletteLight.Primary.Value;
 
         if (LINE_COLOR_LIST.Any())
         {

@@ -44,7 +44,10 @@ public partial class ForecastChart : ComponentBase
     };
 
     MudBlazor.MudHidden forecastHidden;
-    private Guid forecastSubscription;
+    private readonly Guid forecastSubscription = Guid.NewGuid();
+
+    [Inject]
+    private IBrowserViewportService _browserViewportService { get; set; }
 
     bool _noForecastAvailable;
 
@@ -54,25 +57,25 @@ public partial class ForecastChart : ComponentBase
         {
             // The MudHidden reference is assigned only after the first render, so breakpoint work
             // must start here rather than in initialisation.
-            var bp = await forecastHidden.BreakpointService.GetBreakpoint();
+            var bp = await _browserViewportService.GetCurrentBreakpointAsync();
 
             SetInitialChartStep(bp);
             
-            forecastSubscription = (await forecastHidden.BreakpointService.Subscribe(async bp =>
+            await _browserViewportService.SubscribeAsync(forecastSubscription, async args =>
             {
                 // wait for chart to re-render to correctly cacl available width
                 await Task.Delay(200);
 
                 // Wide layouts (Xl, Lg) label every 7th day; narrower ones every 14th to avoid
                 // crowded labels.
-                _step = WEB_VIEW_SIZES.Contains(bp) ? 7 : 14;
+                _step = WEB_VIEW_SIZES.Contains(args.Breakpoint) ? 7 : 14;
 
                 // refresh the chart to get correct widths
                 _chartUi.Refresh();
 
                 await InvokeAsync(StateHasChanged);
 
-            })).SubscriptionId;
+            }, fireImmediately: false);
         }
 
         await base.OnAfterRenderAsync(firstRender);
@@ -82,7 +85,7 @@ public partial class ForecastChart : ComponentBase
     {
         // The subscription ID from the first render is needed to drop the breakpoint callback when
         // the component goes away.
-        await forecastHidden.BreakpointService.Unsubscribe(forecastSubscription);
+        await _browserViewportService.UnsubscribeAsync(forecastSubscription);
     }
     
     protected override async Task OnParametersSetAsync()
@@ -147,7 +150,7 @@ public partial class ForecastChart : ComponentBase
         {
             var chartPoint = new ChartPoint()
             {
-                DateStr = pricePoint.DateTimeLocal.ToString("dd/ELLEDEX"),
+                DateStr = pricePoint.DateTimeLocal.ToString("dd/MM"),
                 Value = pricePoint.Value / 10
             };
 

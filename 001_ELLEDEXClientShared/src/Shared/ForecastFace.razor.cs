@@ -73,7 +73,7 @@ namespace ELLEDEX.Client.Shared.Shared {
                             textContent.OpenComponent<MudText>(23);
                             textContent.AddAttribute(24, "Typo", Typo.button);
                             textContent.AddAttribute(25, "ChildContent", (RenderFragment)(dateContent => {
-                                dateContent.AddContent(26, Forecast.DateTimeLocal.ToString("dd/ELLEDEX"));
+                                dateContent.AddContent(26, Forecast.DateTimeLocal.ToString("dd/MM"));
                             }));
                             textContent.CloseComponent();
                         }

@@ -89,7 +89,7 @@ namespace ELLEDEX.Client.Shared.Shared {
         }
         private string GetFuelSelectStyle() {
             // Requires the cascaded MudThemeProvider; without one this throws on render.
-            var primaryDarken = _themeProvider.Theme.Palette.PrimaryDarken;
+            var primaryDarken = _themeProvider.Theme.PaletteLight.PrimaryDarken;
             return $"background-color:{primaryDarken};";
         }
         public async Task LoadPricingMapConfig() {

@@ -61,12 +61,11 @@ namespace ELLEDEX.Client.Shared.Shared {
                 dialogContent.OpenComponent<MudContainer>(2);
                 dialogContent.AddAttribute(3, "Style", "max-height: 600px; overflow-y: scroll");
                 dialogContent.AddAttribute(4, "ChildContent", (RenderFragment)(containerContent => {
-                    containerContent.OpenComponent<MudList>(5);
-                    containerContent.AddAttribute(6, "Clickable", true);
+                    containerContent.OpenComponent<MudList<int>>(5);
                     containerContent.AddAttribute(7, "ChildContent", (RenderFragment)(listContent => {
                         foreach (var fuel in Fuels) {
-                            listContent.OpenComponent<MudListItem>(8);
-                            listContent.AddAttribute(9, "Avatar", GetIcon(fuel.FuelId));
+                            listContent.OpenComponent<MudListItem<int>>(8);
+                            listContent.AddAttribute(9, "Icon", GetIcon(fuel.FuelId));
                             listContent.AddAttribute(10, "Value", fuel.FuelId);
                             // The lambda captures the loop's fuel variable. foreach gives a fresh
                             // variable per iteration, so each item toggles its own ID.

@@ -128,7 +128,7 @@ public partial class PriceBandComponent : ComponentBase
         // Pin file names follow "pin-{id}.png" or "pin-{id}-grey.png"; pin-0 is the unavailable
         // marker.
         var additionalClassName = UseGreyScale ? $"{i}-grey" : i.ToString();
-        var icon = $"_content/MM.Client.Shared/assets/pins/pin-{additionalClassName}.png";
+        var icon = $"_content/ELLEDEX.Client.Shared/assets/pins/pin-{additionalClassName}.png";
         return icon;
     }
 

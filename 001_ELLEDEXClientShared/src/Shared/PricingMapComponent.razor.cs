@@ -56,7 +56,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 	private AuthenticationStateProvider AuthProvider { get; set; }
 
 	[Inject]
-	private IBreakpointService _breakpointService { get; set; }
+	private IBrowserViewportService _breakpointService { get; set; }
 
 	[Inject]
 	private IMMServerAPI _serverAPI { get; set; }
@@ -99,7 +99,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 	// State backing fields
 	private readonly Blazor.Mapbox.Options _mapOptions = new Blazor.Mapbox.Options
 	{
-		Style = MapStyleHelper.MapStyleToString(MapStyle.MapBoxStreets)
+		Style = MapStyleHelper.MapStyleToString(MapStyle.OpenStreetMapStreets)
 	};
 	private MapboxMap _Map;
 	private int _SelectedRegionId;
@@ -747,7 +747,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 	{
 		var greyScale = await _storageService.GetGreyScaleOption();
 		var markerStyle = greyScale ? MarkerStyle.Grey : MarkerStyle.Default;
-		var enableCursorPointer = !_deviceInfoProvider.IsMauiApp() && await _breakpointService.IsMediaSize(Breakpoint.MdAndUp);
+		var enableCursorPointer = !_deviceInfoProvider.IsMauiApp() && await _breakpointService.IsBreakpointWithinWindowSizeAsync(Breakpoint.MdAndUp);
 
 		string beforeId;
 		if (IsPriceBand)
@@ -1340,10 +1340,10 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		var mapStyle = await _userPreferenceService.GetMapStyle();
 
 		// Only one map style will change for dark mode togggle
-		if (mapStyle == MapStyle.MapBoxLight)
+		if (mapStyle == MapStyle.OpenStreetMapAutoNightDay)
 		{
 			_userPreferenceService.SetThemeButtonState(true);
-			await _Map.SetStyle(MapStyle.MapBoxLight, darkMode);
+			await _Map.SetStyle(MapStyle.OpenStreetMapAutoNightDay, darkMode);
 		}
 	}
 
@@ -1871,7 +1871,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		await _Map.FlyTo(lngLat, zoom, durationMs);
 	}
 
-	public async Task<int> CalculatePriceBand(SiteDetails site, string price, bool isPriceband)
+	public async Task<int> CalculatePriceBand(PricingRegionSite site, string price, bool isPriceband)
 	{
 		if (_SelectedRegionPriceBands != null && !price.Equals("0") && decimal.TryParse(price, out var convertedPrice))
 		{

@@ -10,8 +10,8 @@ using MudBlazor.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Threading.Tasks;
-using Telerik.FontIcons;
 
 namespace ELLEDEX.Client.Shared.Shared;
 
@@ -124,7 +124,7 @@ public class RegionalCityAvgTable : ComponentBase
     /// </summary>
     private MudColor GetMudThemeSurface()
     {
-        var themeColors = _themeProvider.IsDarkMode ? _themeProvider.Theme.PaletteDark : _themeProvider.Theme.Palette;
+        Palette themeColors = _themeProvider.IsDarkMode ? _themeProvider.Theme.PaletteDark : _themeProvider.Theme.PaletteLight;
         return themeColors.Surface;
     }
 
@@ -162,7 +162,7 @@ public class RegionalCityAvgTable : ComponentBase
 
             paper.OpenComponent<MudDataGrid<TablePoint>>(16);
             paper.AddAttribute(17, "Items", GetTableData());
-            paper.AddAttribute(18, "Sortable", false);
+            paper.AddAttribute(18, "SortMode", SortMode.None);
             paper.AddAttribute(19, "Filterable", false);
             paper.AddAttribute(20, "Hover", true);
             paper.AddAttribute(21, "Elevation", 0);
@@ -188,15 +188,15 @@ public class RegionalCityAvgTable : ComponentBase
                 toolbar.AddAttribute(39, "Adornment", Adornment.Start);
                 toolbar.AddAttribute(40, "AdornmentIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M15.5 14h-.79l-.28-.27C15.41 12.59 16 11.11 16 9.5 16 5.91 13.09 3 9.5 3S3 5.91 3 9.5 5.91 16 9.5 16c1.61 0 3.09-.59 4.23-1.57l.27.28v.79l5 4.99L20.49 19l-4.99-5zm-6 0C7.01 14 5 11.99 5 9.5S7.01 5 9.5 5 14 7.01 14 9.5 11.99 14 9.5 14z\"/>");
                 toolbar.AddAttribute(41, "IconSize", Size.Medium);
-                toolbar.AddAttribute(42, "DisableUnderLine", true);
+                toolbar.AddAttribute(42, "Underline", false);
                 toolbar.AddAttribute(43, "Value", _searchString);
                 toolbar.AddAttribute(44, "ValueChanged", EventCallback.Factory.Create<string>(this, value => _searchString = value));
                 toolbar.CloseComponent();
             }));
             paper.AddAttribute(45, "Columns", (RenderFragment)(columns =>
             {
-                columns.OpenComponent<Column<TablePoint>>(46);
-                columns.AddAttribute(47, "Field", "CityName");
+                columns.OpenComponent<PropertyColumn<TablePoint, string>>(46);
+                columns.AddAttribute(47, "Property", (Expression<Func<TablePoint, string>>)(x => x.CityName));
                 columns.AddAttribute(48, "Title", "Locality");
                 columns.AddAttribute(49, "StickyLeft", false);
                 // The style text is rebuilt on every render, so it picks up a theme toggle at the
@@ -204,20 +204,20 @@ public class RegionalCityAvgTable : ComponentBase
                 columns.AddAttribute(50, "Style", $"background:{GetMudThemeSurface()};");
                 columns.AddAttribute(51, "CellStyle", $"background:{GetMudThemeSurface()};");
                 columns.CloseComponent();
-                columns.OpenComponent<Column<TablePoint>>(53);
-                columns.AddAttribute(54, "Field", "UlpAvg");
+                columns.OpenComponent<PropertyColumn<TablePoint, string>>(53);
+                columns.AddAttribute(54, "Property", (Expression<Func<TablePoint, string>>)(x => x.UlpAvg));
                 columns.AddAttribute(55, "Title", "Unleaded");
                 columns.CloseComponent();
-                columns.OpenComponent<Column<TablePoint>>(57);
-                columns.AddAttribute(58, "Field", "DslAvg");
+                columns.OpenComponent<PropertyColumn<TablePoint, string>>(57);
+                columns.AddAttribute(58, "Property", (Expression<Func<TablePoint, string>>)(x => x.DslAvg));
                 columns.AddAttribute(59, "Title", "Diesel");
                 columns.CloseComponent();
-                columns.OpenComponent<Column<TablePoint>>(61);
-                columns.AddAttribute(62, "Field", "E10Avg");
+                columns.OpenComponent<PropertyColumn<TablePoint, string>>(61);
+                columns.AddAttribute(62, "Property", (Expression<Func<TablePoint, string>>)(x => x.E10Avg));
                 columns.AddAttribute(63, "Title", "E10");
                 columns.CloseComponent();
-                columns.OpenComponent<Column<TablePoint>>(65);
-                columns.AddAttribute(66, "Field", "LpgAvg");
+                columns.OpenComponent<PropertyColumn<TablePoint, string>>(65);
+                columns.AddAttribute(66, "Property", (Expression<Func<TablePoint, string>>)(x => x.LpgAvg));
                 columns.AddAttribute(67, "Title", "LPG");
                 columns.CloseComponent();
             }));

@@ -4,8 +4,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using ELLEDEX.Client.Shared.Resources;
 using MudBlazor;
-using Telerik.FontIcons;
-using static MudBlazor.CategoryTypes;
 
 namespace ELLEDEX.Client.Shared.Shared
 {
@@ -44,7 +42,7 @@ namespace ELLEDEX.Client.Shared.Shared
                     stack.AddAttribute(9, "Variant", Variant.Text);
                     // The button both navigates to "/" in the same tab and calls SwitchToHomeTab
                     // on click, so the root route and the home panel are both reached.
-                    stack.AddAttribute(10, "Link", "/");
+                    stack.AddAttribute(10, "Href", "/");
                     stack.AddAttribute(11, "Target", "_self");
                     stack.AddAttribute(12, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, SwitchToHomeTab));
                     stack.AddAttribute(13, "StartIcon", "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M19 6.41L17.59 5 12 10.59 6.41 5 5 6.41 10.59 12 5 17.59 6.41 19 12 13.41 17.59 19 19 17.59 13.41 12 19 6.41z\"/>");

@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using ELLEDEX.Client.Shared.Helper;
 using ELLEDEX.Client.Shared.Services.Interface;
-using ELLEDEX.Client.Shared.Shared.DailyAvgGraph;
+using static ELLEDEX.Client.Shared.Shared.DailyAvgGraph;
 using ELLEDEX.Shared.Models;
 using ELLEDEX.Shared.Models.BrandFilter;
 using ELLEDEX.Shared.Models.PriceBand;

@@ -16,7 +16,7 @@ namespace ELLEDEX.Client.Shared.Services.Interface
         /// <param name="g1">The first geolocation coordinate.</param>
         /// <param name="g2">The second geolcokation coordinate.</param>
         /// <returns>Distance.</returns>
-        public static double GetDistanceBetweenCoordinates(GeolocationCoordinates g1, GeolocationCoordinates g2)
+        public static double GetDistanceBetweenCoordinates(this GeolocationCoordinates g1, GeolocationCoordinates g2)
         {
             const double R = 6371e3; // metres
             double lat1 = (g1.Latitude * Math.PI) / 180;//φ1,

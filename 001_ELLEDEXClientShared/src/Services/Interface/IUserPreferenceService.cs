@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Blazor.Mapbox.Models;
+using Microsoft.AspNetCore.Components;
 
 namespace ELLEDEX.Client.Shared.Services.Interface;
 
@@ -24,4 +25,8 @@ public interface IUserPreferenceService
 	void SetThemeButtonState(bool disabled);
 	bool GetShowRegionsEnabled();
 	void SetShowRegionsEnabled(bool enabled);
+	Guid Subscribe(Events subscribeToEvent, EventCallback<bool> callBack);
+	void UnSubscribe(Events subscribedEvent, Guid subscriptionId);
+	Task HandleDarkModeChanged(bool isDarkMode);
+	Task HandleGreyScaleModeChanged(bool isGreyScaleMode);
 }

@@ -193,7 +193,7 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
             {
                 MaxWidth = MaxWidth.Small,
                 FullWidth = true,
-                DisableBackdropClick = true,
+                BackdropClick = false,
                 FullScreen = false,
                 CloseButton = true
             };
@@ -202,7 +202,7 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
                 .Show<EmailVerificationDialog>("Email Verification", parameters, options)
                 .Result;
 
-            if (dialogResult.Cancelled)
+            if (dialogResult.Canceled)
             {
                 return new EmailVerificationResponse(EmailVerificationResultEnum.Canceled);
             }

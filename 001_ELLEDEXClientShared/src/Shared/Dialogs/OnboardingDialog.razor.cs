@@ -147,7 +147,7 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
             DialogOptions options = new()
             {
                 CloseOnEscapeKey = true,
-                DisableBackdropClick = true,
+                BackdropClick = false,
                 FullScreen = true,
                 NoHeader = true
             };

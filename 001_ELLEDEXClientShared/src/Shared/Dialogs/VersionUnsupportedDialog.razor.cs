@@ -20,7 +20,7 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
             DialogOptions options = new()
             {
                 CloseOnEscapeKey = false,
-                DisableBackdropClick = true,
+                BackdropClick = false,
                 FullScreen = true,
                 NoHeader = true
             };

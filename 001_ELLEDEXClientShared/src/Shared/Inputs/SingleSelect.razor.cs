@@ -91,7 +91,7 @@ public class SingleSelect<T> : ComponentBase {
             { "IconField", IconField }
         };
 
-        var options = new DialogOptions() { MaxWidth = MaxWidth.Medium, FullWidth = true, DisableBackdropClick = true, FullScreen = true, CloseButton = true };
+        var options = new DialogOptions() { MaxWidth = MaxWidth.Medium, FullWidth = true, BackdropClick = false, FullScreen = true, CloseButton = true };
 
         // The dialog title is Label. A confirmed result carries the chosen row itself, which is
         // why the cast to T holds.
@@ -99,7 +99,7 @@ public class SingleSelect<T> : ComponentBase {
 
         // Value is assigned before the callbacks so the label shows the new text on the next
         // render. ValueChanged runs before OnSelectChange.
-        if (!result.Cancelled) {
+        if (!result.Canceled) {
             Value = (T)result.Data;
             await ValueChanged.InvokeAsync(Value);
             OnSelectChange?.Invoke(Value);

@@ -60,13 +60,12 @@ public class SingleSelectDialog<T> : ComponentBase {
             // The fixed max height with scrolling keeps long lists inside the full-screen dialog.
             contentBuilder.AddAttribute(3, "Style", "max-height: 600px; overflow-y: scroll");
             contentBuilder.AddAttribute(4, "ChildContent", (RenderFragment)(containerBuilder => {
-                containerBuilder.OpenComponent<MudList>(5);
-                containerBuilder.AddAttribute(6, "Clickable", true);
+                containerBuilder.OpenComponent<MudList<string>>(5);
                 containerBuilder.AddAttribute(7, "ChildContent", (RenderFragment)(listBuilder => {
                     foreach (var row in Data) {
-                        listBuilder.OpenComponent<MudListItem>(8);
+                        listBuilder.OpenComponent<MudListItem<string>>(8);
                         // GetIcon gives null when IconField is unset or names no property.
-                        listBuilder.AddAttribute(9, "Avatar", GetIcon(row));
+                        listBuilder.AddAttribute(9, "Icon", GetIcon(row));
                         // Only the string form of the ValueField property. The click handler, not
                         // this value, decides the result.
                         listBuilder.AddAttribute(10, "Value", (object)GetValue(row));

@@ -144,8 +144,8 @@ public class ProfileDevice : ComponentBase
         builder.AddAttribute(12, "class", "switch-layout-switch-position");
         builder.OpenComponent<MudSwitch<bool>>(13);
         builder.AddAttribute(14, "Color", Color.Primary);
-        builder.AddAttribute(15, "Checked", _autoRevealDefault);
-        builder.AddAttribute(16, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => _autoRevealDefault = value));
+        builder.AddAttribute(15, "Value", _autoRevealDefault);
+        builder.AddAttribute(16, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => _autoRevealDefault = value));
         builder.CloseComponent();
         builder.CloseElement();
         builder.CloseElement();

@@ -1,0 +1,8 @@
+using ELLEDEX.Shared.Models;
+
+namespace ELLEDEX.Client.Shared.Services.Interface;
+
+public interface IContactUsService
+{
+	Task<bool> SendContactUs(ContactUsMsg contactUsMsg);
+}

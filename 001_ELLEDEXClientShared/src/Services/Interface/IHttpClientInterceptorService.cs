@@ -1,0 +1,7 @@
+namespace ELLEDEX.Client.Shared.Services.Interface;
+
+public interface IHttpClientInterceptorService
+{
+	void IgnoreInterceptResponseForSpecifiedRoute(string apiUrl);
+	bool IsSuccess();
+}

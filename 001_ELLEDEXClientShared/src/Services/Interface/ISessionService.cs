@@ -1,0 +1,7 @@
+namespace ELLEDEX.Client.Shared.Services.Interface;
+
+public interface ISessionService
+{
+	bool UserAttemptedGeolocation();
+	void SetUserAttemptedGeolocation(bool value);
+}

@@ -1,0 +1,6 @@
+namespace ELLEDEX.Client.Shared.Services.Interface;
+
+public interface IUserAgentService
+{
+	Task<string?> GetUserAgent();
+}
