@@ -312,7 +312,7 @@ namespace ELLEDEX.Client.Shared.Pages
             //  Check the current bottom menu
             if (bottomMenu.GetActivePanel().ID.ToString() == "HomePanel")
             {
-                if (_siteDetails.SiteName != null)
+                if (_siteDetails?.SiteName != null)
                 {
                     if (_showExtendedSiteDetails)
                     {
@@ -344,7 +344,7 @@ namespace ELLEDEX.Client.Shared.Pages
             }
             else if (bottomMenu.GetActivePanel().ID.ToString() == "SearchPanel")
             {
-                if (_siteDetails.SiteName != null)
+                if (_siteDetails?.SiteName != null)
                 {
                     if (_showExtendedSiteDetails)
                     {

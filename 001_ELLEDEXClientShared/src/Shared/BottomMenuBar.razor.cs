@@ -23,6 +23,9 @@ public partial class BottomMenuBar : ComponentBase
 	[Inject]
 	private IAuthorisationService _authorisationService { get; set; } = default!;
 
+	[Inject]
+	private IStorageService _storageService { get; set; } = default!;
+
 	[Parameter]
 	public RenderFragment? ChildContent { get; set; }
 
@@ -56,6 +59,18 @@ public partial class BottomMenuBar : ComponentBase
 	{
 		_activePanel = panel;
 		await panel.OnClick.InvokeAsync();
+	}
+
+	private async Task OnClickLogin()
+	{
+		await _storageService.SetUserSigningIn(true);
+		await _authorisationService.LoginAsync();
+	}
+
+	private async Task OnClickLogout()
+	{
+		await _storageService.SetUserSigningIn(true);
+		await _authorisationService.SignOutAsync();
 	}
 
 	private void ShowMap()
