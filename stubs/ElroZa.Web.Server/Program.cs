@@ -16,7 +16,8 @@ var state = app.Services.GetRequiredService<ServerState>();
 
 DataUser? Caller(HttpContext context)
 {
-    var header = context.Request.Headers.Authorization.ToString();
+    // Each page of the app that is open adds its header, so the first one counts.
+    var header = context.Request.Headers.Authorization.FirstOrDefault()?.Split(',')[0].Trim() ?? "";
     return header.StartsWith("Bearer ") ? state.UserByToken(header["Bearer ".Length..]) : null;
 }
 
@@ -125,6 +126,10 @@ api.MapPost("ContactUs/SendContactUs", (ContactUsMsg message) =>
 
     return Results.Text(complete ? "true" : "false");
 });
+
+// Brand logos: the art is not here, so every logo is the same blank placeholder.
+var logo = Path.Combine(app.Environment.ContentRootPath, "wwwroot", "genericBrandLogo.png");
+app.MapGet("brands/{name}", (string name) => Results.File(logo, "image/png"));
 
 app.Run();
 

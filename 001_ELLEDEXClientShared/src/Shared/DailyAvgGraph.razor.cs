@@ -34,9 +34,9 @@ public partial class DailyAvgGraph
     [CascadingParameter]
     protected MudThemeProvider _themeProvider { get; set; }
 
-    private IEnumerable<Country> _countries { get; set; }
-    private IEnumerable<City> _cities { get; set; }
-    private IEnumerable<Fuel> _fuels { get; set; }
+    private IEnumerable<Country> _countries { get; set; } = Enumerable.Empty<Country>();
+    private IEnumerable<City> _cities { get; set; } = Enumerable.Empty<City>();
+    private IEnumerable<Fuel> _fuels { get; set; } = Enumerable.Empty<Fuel>();
 
     private Country? _selectedCountry { get; set; }
     private City? _selectedCity { get; set; }
