@@ -549,6 +549,12 @@ public partial class PriceEntry
     private async Task CapturePhoto()
     {
         var (result, image) = await CameraFeed.GetUserMediaImage();
+        if (result)
+        {
+            var photo = new CapturedPhoto(image);
+            files.Add(photo);
+            TreeItems.Add(new(photo.Name, Icons.Material.Filled.PhotoCamera, photo));
+        }
     }
 
     /// <summary>
