@@ -33,13 +33,14 @@ public class ServerState
     public ServerState(DataFile data)
     {
         Data = data;
-        var today = DateTime.UtcNow.Date;
+        // The last daily price was collected an hour before the start.
+        var latest = DateTime.UtcNow.AddHours(-1);
         foreach (var site in Sites)
         {
             foreach (var (fuelId, daily) in site.Prices)
             {
                 _prices[(site.Id, fuelId)] = daily
-                    .Select((price, i) => new PricePoint(today.AddDays(i - daily.Length + 1).AddHours(6), price, CollectionMethods.Electronic, null))
+                    .Select((price, i) => new PricePoint(latest.AddDays(i - daily.Length + 1), price, CollectionMethods.Electronic, null))
                     .ToList();
             }
         }
