@@ -185,8 +185,10 @@ public class MapboxMap : ComponentBase, IAsyncDisposable
         {
             if (_module != null)
             {
-                await _module.InvokeVoidAsync("remove", _id);
-                await _module.DisposeAsync();
+                var module = _module;
+                _module = null;
+                await module.InvokeVoidAsync("remove", _id);
+                await module.DisposeAsync();
             }
         }
         catch (JSDisconnectedException)

@@ -217,6 +217,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 
 		if (_geolocationService != null)
 		{
+			_geolocationService.GeolocationChanged -= GeolocationService_GeolocationChanged;
 			await _geolocationService.StopWatchingPosition();
 		}
 	}
