@@ -1,0 +1,74 @@
+using Bunit;
+using ELLEDEX.Client.Shared.Pages;
+using ELLEDEX.Client.Shared.Shared.Profile;
+using ELLEDEX.Shared.Models.Options;
+using ELLEDEX.Tests.Harness;
+using Microsoft.AspNetCore.Components;
+using MudBlazor;
+
+namespace ELLEDEX.Tests.Jobs;
+
+public class PageTests
+{
+    private static MudThemeProvider Theme() => new() { Theme = new MudTheme() };
+
+    [Fact]
+    public async Task ContactUs_SendsAValidFormAndRefusesAnEmptyOne()
+    {
+        await using var app = new App();
+        var page = app.Context.Render<ContactUs>(p => p.AddCascadingValue(Theme()));
+
+        page.Find("form").Submit();
+        Assert.Contains("Please ensure all fields have a valid value.", page.Markup);
+        Assert.Empty(app.State.ContactMessages);
+
+        var inputs = page.FindAll("input, textarea");
+        string[] values = ["Ann", "Lee", "ann@example.com", "0412345678", "Where is the cheapest diesel?"];
+        for (var i = 0; i < values.Length; i++)
+        {
+            page.FindAll("input, textarea")[i].Change(values[i]);
+        }
+
+        page.Find("form").Submit();
+        page.WaitForAssertion(() => Assert.Contains("Thank you. Your message was submitted.", page.Markup));
+        Assert.Equal("ann@example.com", Assert.Single(app.State.ContactMessages).EmailAddress);
+    }
+
+    [Fact]
+    public async Task Reports_ALinkedFuelAndCityOpenTheForecast()
+    {
+        await using var app = new App();
+        app.Get<NavigationManager>().NavigateTo("reports?forecastCity=1&forecastFuel=2");
+
+        var page = app.Context.Render<Reports>(p => p.AddCascadingValue(Theme()));
+
+        page.WaitForAssertion(() => Assert.Contains("Brisbane", page.Markup));
+        Assert.Contains("Unleaded", page.Markup);
+        Assert.Contains("Regional", page.Markup);
+    }
+
+    [Fact]
+    public async Task Reports_TheRegionalTabFollowsItsOwnSetting()
+    {
+        await using var app = new App();
+        var settings = app.Get<ApplicationSettings>();
+        settings.ShowRegionalTab = false;
+        settings.ShowForecastFaces = true;
+
+        var page = app.Context.Render<Reports>(p => p.AddCascadingValue(Theme()));
+
+        page.WaitForAssertion(() => Assert.Contains("Metro", page.Markup));
+        Assert.DoesNotContain("Regional", page.Markup);
+    }
+
+    [Fact]
+    public async Task ProfileAccount_ShowsTheSignedInUser()
+    {
+        await using var app = new App();
+        await app.SignInAsync();
+
+        var account = app.Context.Render<ProfileAccount>();
+
+        account.WaitForAssertion(() => Assert.Contains("test.user@example.com", account.Markup));
+    }
+}
