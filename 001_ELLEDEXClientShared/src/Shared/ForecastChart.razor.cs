@@ -137,7 +137,7 @@ public partial class ForecastChart : ComponentBase
         var lastPriceNullable = orderedGraph.LastOrDefault()?.Value;
         var lastPrice = lastPriceNullable != null ?
             lastPriceNullable.Value : 0;
-        _avg = lastPrice / 10;
+        _avg = lastPrice / 10.0;
 
         // A null forecast keeps the previous list rather than clearing it.
         _forecast = data.Forecast != null ? data.Forecast : _forecast;
@@ -151,7 +151,7 @@ public partial class ForecastChart : ComponentBase
             var chartPoint = new ChartPoint()
             {
                 DateStr = pricePoint.DateTimeLocal.ToString("dd/MM"),
-                Value = pricePoint.Value / 10
+                Value = pricePoint.Value / 10.0
             };
 
             chartPoints.AddFirst(chartPoint);

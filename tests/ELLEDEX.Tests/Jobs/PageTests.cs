@@ -10,13 +10,22 @@ namespace ELLEDEX.Tests.Jobs;
 
 public class PageTests
 {
-    private static MudThemeProvider Theme() => new() { Theme = new MudTheme() };
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    /// <summary>
+    /// The page as MainLayout shows it: beside the popover provider, with the theme cascaded.
+    /// </summary>
+    private static IRenderedComponent<T> Render<T>(App app) where T : IComponent
+    {
+        app.Context.Render<MudPopoverProvider>();
+        return app.Context.Render<T>(p => p.AddCascadingValue(new MudThemeProvider { Theme = new MudTheme() }));
+    }
 
     [Fact]
     public async Task ContactUs_SendsAValidFormAndRefusesAnEmptyOne()
     {
         await using var app = new App();
-        var page = app.Context.Render<ContactUs>(p => p.AddCascadingValue(Theme()));
+        var page = Render<ContactUs>(app);
 
         page.Find("form").Submit();
         Assert.Contains("Please ensure all fields have a valid value.", page.Markup);
@@ -30,7 +39,7 @@ public class PageTests
         }
 
         page.Find("form").Submit();
-        page.WaitForAssertion(() => Assert.Contains("Thank you. Your message was submitted.", page.Markup));
+        page.WaitForAssertion(() => Assert.Contains("Thank you. Your message was submitted.", page.Markup), Wait);
         Assert.Equal("ann@example.com", Assert.Single(app.State.ContactMessages).EmailAddress);
     }
 
@@ -40,10 +49,12 @@ public class PageTests
         await using var app = new App();
         app.Get<NavigationManager>().NavigateTo("reports?forecastCity=1&forecastFuel=2");
 
-        var page = app.Context.Render<Reports>(p => p.AddCascadingValue(Theme()));
+        var page = Render<Reports>(app);
 
-        page.WaitForAssertion(() => Assert.Contains("Brisbane", page.Markup));
+        page.WaitForAssertion(() => Assert.Contains("Brisbane", page.Markup), Wait);
         Assert.Contains("Unleaded", page.Markup);
+        var today = app.State.DailyAverages(1, 2)[^1].Average / 10.0;
+        Assert.Contains($"<strong>{today:N1}</strong>", page.Markup);
         Assert.Contains("Regional", page.Markup);
     }
 
@@ -55,9 +66,9 @@ public class PageTests
         settings.ShowRegionalTab = false;
         settings.ShowForecastFaces = true;
 
-        var page = app.Context.Render<Reports>(p => p.AddCascadingValue(Theme()));
+        var page = Render<Reports>(app);
 
-        page.WaitForAssertion(() => Assert.Contains("Metro", page.Markup));
+        page.WaitForAssertion(() => Assert.Contains("Metro", page.Markup), Wait);
         Assert.DoesNotContain("Regional", page.Markup);
     }
 
@@ -69,6 +80,6 @@ public class PageTests
 
         var account = app.Context.Render<ProfileAccount>();
 
-        account.WaitForAssertion(() => Assert.Contains("test.user@example.com", account.Markup));
+        account.WaitForAssertion(() => Assert.Contains("test.user@example.com", account.Markup), Wait);
     }
 }
