@@ -264,7 +264,7 @@ namespace ELLEDEX.Client.Shared.Pages
 
         public async ValueTask DisposeAsync()
         {
-            // When the subscription was never made, the id is the default Guid.
+            // Unsubscribing an id that was never subscribed does nothing.
             if (_fuelSelectHidden != null)
             {
                 await _browserViewportService.UnsubscribeAsync(_fuelSelectSubscription);
