@@ -5,6 +5,7 @@ using ELLEDEX.Client.Shared.Services.Interface;
 using ElroZa.Web.Server;
 using ElroZaApp.Services;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -12,6 +13,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.JSInterop;
+using MudBlazor;
 using SignIn;
 
 namespace ELLEDEX.Tests.Harness;
@@ -62,6 +64,19 @@ public sealed class App : IAsyncDisposable
     }
 
     public T Get<T>() where T : notnull => Context.Services.GetRequiredService<T>();
+
+    /// <summary>
+    /// A component as MainLayout shows it: beside the popover provider, with the theme cascaded.
+    /// </summary>
+    public IRenderedComponent<T> Render<T>(Action<ComponentParameterCollectionBuilder<T>>? parameters = null) where T : IComponent
+    {
+        Context.Render<MudPopoverProvider>();
+        return Context.Render<T>(p =>
+        {
+            p.AddCascadingValue(new MudThemeProvider { Theme = new MudTheme() });
+            parameters?.Invoke(p);
+        });
+    }
 
     public ServerState State => Server.Services.GetRequiredService<ServerState>();
 

@@ -6,7 +6,6 @@ using ELLEDEX.Shared.Models;
 using ELLEDEX.Shared.Models.PriceBand;
 using ELLEDEX.Shared.Models.Site;
 using ELLEDEX.Tests.Harness;
-using MudBlazor;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -25,8 +24,7 @@ public class MapComponentTests
     private static async Task<IRenderedComponent<PricingMapComponent>> LoadMap(App app, List<SiteLabel> clicked, List<PriceRevealProperties> revealed)
     {
         app.Storage.Map.Features = layers => layers.Contains("counties") ? Region(1, "Brisbane North") : "[]";
-        var map = app.Context.Render<PricingMapComponent>(p => p
-            .AddCascadingValue(new MudThemeProvider { Theme = new MudTheme() })
+        var map = app.Render<PricingMapComponent>(p => p
             .Add(c => c.OnSiteClick, clicked.Add)
             .Add(c => c.OnPriceReveal, revealed.Add));
         await map.InvokeAsync(() => map.FindComponent<MapboxMap>().Instance.OnLoadCallback());
@@ -61,7 +59,7 @@ public class MapComponentTests
     public async Task FuelChange_WithoutARegion_GivesNoBands()
     {
         await using var app = new App();
-        var map = app.Context.Render<PricingMapComponent>(p => p.AddCascadingValue(new MudThemeProvider { Theme = new MudTheme() }));
+        var map = app.Render<PricingMapComponent>();
 
         PriceBandRegionEventCallback? bands = new(0, "", 0, []);
         await map.InvokeAsync(async () => bands = await map.Instance.FuelChange(new PricingMapFuel { FuelId = 2 }));

@@ -4,7 +4,6 @@ using ELLEDEX.Client.Shared.Shared.Profile;
 using ELLEDEX.Shared.Models.Options;
 using ELLEDEX.Tests.Harness;
 using Microsoft.AspNetCore.Components;
-using MudBlazor;
 
 namespace ELLEDEX.Tests.Jobs;
 
@@ -12,20 +11,11 @@ public class PageTests
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
-    /// <summary>
-    /// The page as MainLayout shows it: beside the popover provider, with the theme cascaded.
-    /// </summary>
-    private static IRenderedComponent<T> Render<T>(App app) where T : IComponent
-    {
-        app.Context.Render<MudPopoverProvider>();
-        return app.Context.Render<T>(p => p.AddCascadingValue(new MudThemeProvider { Theme = new MudTheme() }));
-    }
-
     [Fact]
     public async Task ContactUs_SendsAValidFormAndRefusesAnEmptyOne()
     {
         await using var app = new App();
-        var page = Render<ContactUs>(app);
+        var page = app.Render<ContactUs>();
 
         page.Find("form").Submit();
         Assert.Contains("Please ensure all fields have a valid value.", page.Markup);
@@ -49,7 +39,7 @@ public class PageTests
         await using var app = new App();
         app.Get<NavigationManager>().NavigateTo("reports?forecastCity=1&forecastFuel=2");
 
-        var page = Render<Reports>(app);
+        var page = app.Render<Reports>();
 
         page.WaitForAssertion(() => Assert.Contains("Brisbane", page.Markup), Wait);
         Assert.Contains("Unleaded", page.Markup);
@@ -66,7 +56,7 @@ public class PageTests
         settings.ShowRegionalTab = false;
         settings.ShowForecastFaces = true;
 
-        var page = Render<Reports>(app);
+        var page = app.Render<Reports>();
 
         page.WaitForAssertion(() => Assert.Contains("Metro", page.Markup), Wait);
         Assert.DoesNotContain("Regional", page.Markup);
