@@ -63,13 +63,20 @@ public class PageTests
     }
 
     [Fact]
-    public async Task ProfileAccount_ShowsTheSignedInUser()
+    public async Task ProfileAccount_UpdatesTheNameAndSaysWhenNothingChanged()
     {
         await using var app = new App();
         await app.SignInAsync();
-
-        var account = app.Context.Render<ProfileAccount>();
-
+        var account = app.Render<ProfileAccount>();
         account.WaitForAssertion(() => Assert.Contains("test.user@example.com", account.Markup), Wait);
+        var update = () => account.FindAll("button").First(b => b.TextContent.Contains("Update account"));
+
+        account.FindAll("input")[0].Change("Tess");
+        update().Click();
+
+        account.WaitForAssertion(() => Assert.Contains("Updated your account details", account.Markup), Wait);
+        Assert.Equal("Tess", app.State.UserByToken("test-user-token-1")!.FirstName);
+        update().Click();
+        account.WaitForAssertion(() => Assert.Contains("No changes detected", account.Markup), Wait);
     }
 }

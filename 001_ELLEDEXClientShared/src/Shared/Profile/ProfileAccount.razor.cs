@@ -188,7 +188,7 @@ public class ProfileAccount : ComponentBase
             builder.AddAttribute(111, "Class", "my-3");
             builder.AddAttribute(112, "Severity", _alertSeverity);
             builder.AddAttribute(113, "ShowCloseIcon", true);
-            builder.AddAttribute(114, "CloseIconClicked", EventCallback.Factory.Create<MouseEventArgs>(this, () => ToggleAlert(false)));
+            builder.AddAttribute(114, "CloseIconClicked", EventCallback.Factory.Create<MudAlert>(this, () => ToggleAlert(false)));
             builder.AddAttribute(115, "ChildContent", (RenderFragment)(text => text.AddContent(0, _alertMessage)));
             builder.CloseComponent();
         }
