@@ -6,7 +6,7 @@ namespace ElroZaApp
     /// Android resource data for self-creation
     /// Used for the Android splash screen
     /// </summary>
-    public class Resource : ResourceConstant
+    public partial class Resource : ResourceConstant
     {
     }
 }

@@ -32,17 +32,32 @@ namespace ElroZaApp.Services
 
         private string[] Scopes => _configuration.Scopes ?? [];
 
-        public override Task<AuthenticationState> GetAuthenticationStateAsync() =>
-            Task.FromResult(new AuthenticationState(User(_result)));
+        /// <summary>
+        /// At start the account that MSAL's cache still holds is signed in silently, so Blazor sees
+        /// the user whose token the API calls carry.
+        /// </summary>
+        public override async Task<AuthenticationState> GetAuthenticationStateAsync()
+        {
+            _result ??= await AcquireSilentAsync(CancellationToken.None);
+            return new AuthenticationState(User(_result));
+        }
 
         /// <summary>
-        /// Completes once the user has signed in; the sign-in page shows only when no account can
-        /// be signed in silently.
+        /// Completes once the user has signed in, or with the user still signed out when they
+        /// cancel the sign-in page; that page shows only when no account can be signed in silently.
         /// </summary>
         public async Task LoginAsync(CancellationToken cancellationToken = default, string? returnUrl = null)
         {
-            _result = await AcquireSilentAsync(cancellationToken)
-                ?? await _client.AcquireTokenInteractive(Scopes).ExecuteAsync(cancellationToken);
+            try
+            {
+                _result = await AcquireSilentAsync(cancellationToken)
+                    ?? await _client.AcquireTokenInteractive(Scopes).ExecuteAsync(cancellationToken);
+            }
+            catch (MsalClientException e) when (e.ErrorCode == MsalError.AuthenticationCanceledError)
+            {
+                return;
+            }
+
             NotifyAuthenticationStateChanged(GetAuthenticationStateAsync());
         }
 
@@ -60,13 +75,19 @@ namespace ElroZaApp.Services
         public ValueTask<AccessTokenResult> RequestAccessToken() => RequestAccessToken(new AccessTokenRequestOptions());
 
         /// <summary>
-        /// Never throws: without a signed-in user the result asks for a sign-in instead.
+        /// Never throws: without a signed-in user the result asks for a sign-in instead. Blazor is
+        /// told when the silent sign-in changes the user.
         /// </summary>
         public async ValueTask<AccessTokenResult> RequestAccessToken(AccessTokenRequestOptions options)
         {
             if (_result == null || _result.ExpiresOn <= DateTimeOffset.UtcNow.AddMinutes(1))
             {
+                var previousUser = _result?.UniqueId;
                 _result = await AcquireSilentAsync(CancellationToken.None);
+                if (_result?.UniqueId != previousUser)
+                {
+                    NotifyAuthenticationStateChanged(GetAuthenticationStateAsync());
+                }
             }
 
             return _result != null
