@@ -43,6 +43,12 @@ namespace ElroZaApp.Services
         }
 
         /// <summary>
+        /// Tells Blazor the user that <see cref="_result"/> now holds, without another silent sign-in.
+        /// </summary>
+        private void NotifyUserChanged() =>
+            NotifyAuthenticationStateChanged(Task.FromResult(new AuthenticationState(User(_result))));
+
+        /// <summary>
         /// Completes once the user has signed in, or with the user still signed out when they
         /// cancel the sign-in page; that page shows only when no account can be signed in silently.
         /// </summary>
@@ -58,7 +64,7 @@ namespace ElroZaApp.Services
                 return;
             }
 
-            NotifyAuthenticationStateChanged(GetAuthenticationStateAsync());
+            NotifyUserChanged();
         }
 
         public async Task SignOutAsync()
@@ -69,7 +75,7 @@ namespace ElroZaApp.Services
             }
 
             _result = null;
-            NotifyAuthenticationStateChanged(GetAuthenticationStateAsync());
+            NotifyUserChanged();
         }
 
         public ValueTask<AccessTokenResult> RequestAccessToken() => RequestAccessToken(new AccessTokenRequestOptions());
@@ -86,7 +92,7 @@ namespace ElroZaApp.Services
                 _result = await AcquireSilentAsync(CancellationToken.None);
                 if (_result?.UniqueId != previousUser)
                 {
-                    NotifyAuthenticationStateChanged(GetAuthenticationStateAsync());
+                    NotifyUserChanged();
                 }
             }
 
