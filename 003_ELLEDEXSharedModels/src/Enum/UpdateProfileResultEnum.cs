@@ -1,12 +1,12 @@
 namespace ELLEDEX.Shared.Models.Enum;
 
 /// <summary>
-/// EmailInvalidCode and Error share the value 2, so the two cannot be told apart at runtime.
+/// The server's answer to a profile update.
 /// </summary>
 public enum UpdateProfileResultEnum
 {
     Success = 0,
     EmailAlreadyExists = 1,
     EmailInvalidCode = 2,
-    Error = 2
+    Error = 3
 }

@@ -49,6 +49,10 @@ public class ProfileTests
         app.State.CodeLifetime = TimeSpan.Zero;
         await server.SendEmailVerification("late@example.com", CultureInfo.InvariantCulture);
         Assert.Equal(EmailVerificationResultEnum.Expired, (await server.IsEmailVerificationCodeValid(LastCode(app))).Result);
+
+        // A refused update is an error, not a wrong code.
+        await app.Get<IAuthorisationService>().SignOutAsync();
+        Assert.NotEqual(UpdateProfileResultEnum.EmailInvalidCode, await server.UpdateUserProfile(taken));
     }
 
     [Fact]
