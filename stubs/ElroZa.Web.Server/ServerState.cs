@@ -148,7 +148,8 @@ public class ServerState
     }
 
     /// <summary>
-    /// Bands over the whole country, and each region's band from its average price.
+    /// Bands over the whole country, and each region's band from its average price, as computed
+    /// now.
     /// </summary>
     public PricingRegionGlobalBandsResponse GlobalBands(int fuelId)
     {
@@ -164,7 +165,7 @@ public class ServerState
             {
                 PricingRegionId = x.Region.Id,
                 BandId = BandOf((int)x.Points.Average(p => p.Price), bands),
-                LastUpdatedDate = x.Points.Max(p => p.TransactionDateUtc)
+                LastUpdatedDate = DateTime.UtcNow
             }).ToList()
         };
     }

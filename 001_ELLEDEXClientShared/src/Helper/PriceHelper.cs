@@ -156,8 +156,6 @@ public class PriceHelper : IPriceHelper
         if (retVal != null)
             return retVal;
 
-        var priceKey = PriceKey(siteId, fuelId);
-
         if (isPublic)
         {
             // The public fetch is made with the requested id, which may be a combined id, and the
@@ -185,7 +183,9 @@ public class PriceHelper : IPriceHelper
                         CollectionMethod = privatePrice.CollectionMethod
                     };
 
-                    _prices![priceKey] = retVal;
+                    // Kept under the fuel the price is for, so a combined fuel's price is found
+                    // under its member fuel, as LoadPublicPrices keeps it.
+                    _prices![PriceKey(siteId, privatePrice.FuelId)] = retVal;
                     // This save is not awaited, so the in-memory cache is updated before the
                     // stored copy.
                     _storageService.SavePriceRecords(_prices);

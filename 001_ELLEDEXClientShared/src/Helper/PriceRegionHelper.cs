@@ -253,7 +253,7 @@ namespace ELLEDEX.Client.Shared.Helper
 
             if (_pricingRegionGlobalBands.ContainsKey(fuelId))
             {
-                if (_pricingRegionGlobalBands[fuelId].PricingRegionGlobalBands.All(r => r.LastUpdatedDate < expireDate))
+                if (_pricingRegionGlobalBands[fuelId].PricingRegionGlobalBands.All(r => r.LastUpdatedDate >= expireDate))
                     return _pricingRegionGlobalBands[fuelId];
             }
             else

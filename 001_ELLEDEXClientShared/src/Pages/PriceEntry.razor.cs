@@ -118,10 +118,9 @@ public partial class PriceEntry
 
             var region = await PriceRegionHelper.GetPricingRegion(PricingRegionId);
 
-            // Single throws if the region has no site with this Id or more than one. The empty
-            // catch below swallows that throw, so _loading stays true and the upload button stays
-            // disabled.
-            SiteDetails = region?.Sites.Single(s => s.Id == SiteId);
+            // A region without this site gives the message below. SingleOrDefault throws if the
+            // region holds the site twice, which the catch below reports.
+            SiteDetails = region?.Sites.SingleOrDefault(s => s.Id == SiteId);
 
             if (SiteDetails == null)
             {
@@ -183,11 +182,12 @@ public partial class PriceEntry
             }
 
             // This is only reached when every step succeeds. Any exception leaves the upload
-            // button disabled.
+            // button disabled, with a message.
             _loading = false;
         }
         catch
         {
+            Snackbar.Add(_L["Api.Error.Generic"], Severity.Error);
         }
     }
 
@@ -459,6 +459,7 @@ public partial class PriceEntry
             catch
             {
                 _processingUploadPrices = false;
+                Snackbar.Add(_L["PriceEntry.UploadError"], Severity.Error);
             }
         }
         finally
@@ -474,7 +475,10 @@ public partial class PriceEntry
     /// <returns></returns>
     private async Task BlurAllInputFields()
     {
-        PriceNumericFieldCollection.Values.Each(f => f.BlurAsync());
+        foreach (var field in PriceNumericFieldCollection.Values)
+        {
+            await field.BlurAsync();
+        }
     }
 
     /// <summary>
@@ -525,7 +529,13 @@ public partial class PriceEntry
     /// <param name="e"></param>
     private void UploadFiles(InputFileChangeEventArgs e)
     {
-        // GetMultipleFiles throws if more than 10 files are selected at once.
+        // GetMultipleFiles throws if more than 10 files are selected at once, so none are taken.
+        if (e.FileCount > 10)
+        {
+            Snackbar.Add("At most 10 photos can be added at once.", Severity.Warning);
+            return;
+        }
+
         foreach (var file in e.GetMultipleFiles(maximumFileCount: 10))
         {
             // Oversized files are rejected here, so they never reach the upload list.

@@ -99,8 +99,8 @@ public class CameraFeedProvider : ComponentBase, IAsyncDisposable
         {
             StartCameraFeed();
         }
-        // This replaces any earlier pending source without completing it, so an earlier caller
-        // could wait forever.
+        // An earlier caller still waiting is answered as cancelled before its source is replaced.
+        _taskReference?.TrySetResult((false, Array.Empty<byte>()));
         _taskReference = new TaskCompletionSource<(bool, byte[])>();
         return await _taskReference.Task;
     }
@@ -144,9 +144,9 @@ public class CameraFeedProvider : ComponentBase, IAsyncDisposable
         if (_taskReference is { } taskReference)
         {
             var base64Image = await CaptureImage();
-            // SetResult throws if the task is already completed, for example after a cancel or a
-            // second press.
-            taskReference.SetResult((true, base64Image));
+            // A task already completed, for example after a cancel or a second press, keeps its
+            // result.
+            taskReference.TrySetResult((true, base64Image));
         }
 
         await StopCameraFeed();
@@ -156,7 +156,7 @@ public class CameraFeedProvider : ComponentBase, IAsyncDisposable
     {
         // A cancel reports ok=false with an empty byte array, so callers can tell it apart from a
         // capture.
-        _taskReference?.SetResult((false, Array.Empty<byte>()));
+        _taskReference?.TrySetResult((false, Array.Empty<byte>()));
 
         await StopCameraFeed();
     }

@@ -311,16 +311,19 @@ public partial class DailyAvgGraph
             _displayedFuel.TryAdd(_selectedFuel, _displayedFuel.Count() + 1);
 
             // Pads the axis 5% below the lowest price and 5% above the highest, truncated to int:
-            // a minimum of 150.4 gives 142 and a maximum of 180.0 gives 189. MinBy on an empty
-            // series returns null, so a fuel with no priced points fails on .Value here.
-            var minValue = (int)(_graphPointsData[_selectedFuel.FuelId].MinBy(cp => cp.Value).Value * 0.95);
-            var maxValue = (int)(_graphPointsData[_selectedFuel.FuelId].MaxBy(cp => cp.Value).Value * 1.05);
+            // a minimum of 150.4 gives 142 and a maximum of 180.0 gives 189. A fuel with no priced
+            // points leaves the range as it is.
+            if (_graphPointsData[_selectedFuel.FuelId].Any())
+            {
+                var minValue = (int)(_graphPointsData[_selectedFuel.FuelId].MinBy(cp => cp.Value).Value * 0.95);
+                var maxValue = (int)(_graphPointsData[_selectedFuel.FuelId].MaxBy(cp => cp.Value).Value * 1.05);
 
-            // Zero stands for "no axis range yet", so the first fuel added always sets the
-            // minimum; afterwards the range only widens and never shrinks until Clear All resets
-            // both bounds to zero.
-            _minYAxis = minValue < _minYAxis || _minYAxis == 0 ? minValue : _minYAxis;
-            _maxYAxis = maxValue > _maxYAxis ? maxValue : _maxYAxis;
+                // Zero stands for "no axis range yet", so the first fuel added always sets the
+                // minimum; afterwards the range only widens and never shrinks until Clear All
+                // resets both bounds to zero.
+                _minYAxis = minValue < _minYAxis || _minYAxis == 0 ? minValue : _minYAxis;
+                _maxYAxis = maxValue > _maxYAxis ? maxValue : _maxYAxis;
+            }
 
             await SaveToStorage();
         }
@@ -518,11 +521,14 @@ public partial class DailyAvgGraph
                     // keys are unique fuel ids.
                     _displayedFuel.Add(fuel, kvp.Value);
 
-                    var minValue = (int)(_graphPointsData[fuel.FuelId].MinBy(cp => cp.Value).Value * 0.95);
-                    var maxValue = (int)(_graphPointsData[fuel.FuelId].MaxBy(cp => cp.Value).Value * 1.05);
+                    if (_graphPointsData[fuel.FuelId].Any())
+                    {
+                        var minValue = (int)(_graphPointsData[fuel.FuelId].MinBy(cp => cp.Value).Value * 0.95);
+                        var maxValue = (int)(_graphPointsData[fuel.FuelId].MaxBy(cp => cp.Value).Value * 1.05);
 
-                    _minYAxis = minValue < _minYAxis || _minYAxis == 0 ? minValue : _minYAxis;
-                    _maxYAxis = maxValue > _maxYAxis ? maxValue : _maxYAxis;
+                        _minYAxis = minValue < _minYAxis || _minYAxis == 0 ? minValue : _minYAxis;
+                        _maxYAxis = maxValue > _maxYAxis ? maxValue : _maxYAxis;
+                    }
                 }
             }
         }

@@ -106,6 +106,7 @@ public partial class ForecastChart : ComponentBase
         if (data != null && data.Graph != null)
         {
             _chartPointsData = TransformChartData(data);
+            _noForecastAvailable = false;
         }
         else
         {
@@ -139,8 +140,8 @@ public partial class ForecastChart : ComponentBase
             lastPriceNullable.Value : 0;
         _avg = lastPrice / 10.0;
 
-        // A null forecast keeps the previous list rather than clearing it.
-        _forecast = data.Forecast != null ? data.Forecast : _forecast;
+        // A null forecast clears the list, so no earlier city's forecast is shown.
+        _forecast = data.Forecast ?? Enumerable.Empty<Forecast>();
 
         var chartPoints = new LinkedList<ChartPoint>();
 

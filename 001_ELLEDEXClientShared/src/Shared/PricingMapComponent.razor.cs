@@ -287,6 +287,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 
 	public async void HandleStyleLoad()
 	{
+		layerLoaded = false;
 		await LoadBaseMap();
 		await LoadMapDetails();
 		_userPreferenceService.SetThemeButtonState(false);
@@ -1738,8 +1739,8 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 	}
 
 	/// <summary>
-	/// The user-location layer is added once and survives later calls. Only its source data is
-	/// replaced on each position update.
+	/// The user-location layer is added once per style load and survives later calls. Only its
+	/// source data is replaced on each position update.
 	/// </summary>
 	private bool layerLoaded = false;
 

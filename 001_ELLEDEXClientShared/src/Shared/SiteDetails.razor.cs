@@ -95,6 +95,10 @@ public class SiteDetails: ComponentBase, IAsyncDisposable
 
     public async ValueTask DisposeAsync()
     {
+        if (greyScaleModeSubscription != Guid.Empty)
+        {
+            _userPreferenceService.UnSubscribe(IUserPreferenceService.Events.GreyScaleModeChanged, greyScaleModeSubscription);
+        }
     }
 
     /// <summary>
@@ -269,11 +273,12 @@ public class SiteDetails: ComponentBase, IAsyncDisposable
     }
 
     /// <summary>
-    /// Only the pin path is rebuilt, from the event's value; the re-render comes from the
-    /// EventCallback receiver.
+    /// The pin path is rebuilt from the event's value, which is kept for later reveals; the
+    /// re-render comes from the EventCallback receiver.
     /// </summary>
     private void HandleGreyScaleModeChange(bool isGreyScaleMode)
     {
+        isGreyScale = isGreyScaleMode;
         PriceBandImage = "_content/ELLEDEX.Client.Shared/assets/pins/pin-" + PriceBand.ToString() + (PriceBand > 0 && isGreyScaleMode ? "-grey" : "") + ".png";
     }
 

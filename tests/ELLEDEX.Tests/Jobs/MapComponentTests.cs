@@ -1,11 +1,13 @@
 using Bunit;
 using Blazor.Mapbox;
+using ELLEDEX.Client.Shared.Services.Implementation;
 using ELLEDEX.Client.Shared.Services.Interface;
 using ELLEDEX.Client.Shared.Shared;
 using ELLEDEX.Shared.Models;
 using ELLEDEX.Shared.Models.PriceBand;
 using ELLEDEX.Shared.Models.Site;
 using ELLEDEX.Tests.Harness;
+using Microsoft.JSInterop;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -97,5 +99,55 @@ public class MapComponentTests
         var reveal = Assert.Single(revealed);
         Assert.Equal((app.State.PriceOf(expected, 2)!.Value.Point.Price / 10m).ToString("###.0"), reveal.Price);
         Assert.Equal(app.State.Data.DailyRevealQuota - 1, reveal.QuotaRemaining);
+    }
+
+    [Fact]
+    public async Task UserLocation_IsDrawnAgainAfterAStyleLoadAndNoLongerOnceTheMapIsGone()
+    {
+        await using var app = new App();
+        var map = await LoadMap(app, [], []);
+        var geolocation = (GeolocationService)app.Get<IGeolocationService>();
+        int Drawn() => app.Storage.Map.Calls.Count(c => c.Identifier == "addLayer" && ((string)c.Args[1]!).Contains("Layer_userLocationLayer"));
+
+        geolocation.OnPositionUpdated(new GeolocationCoordinates(-27.39, 153.0));
+        map.WaitForAssertion(() => Assert.Equal(1, Drawn()), Wait);
+        await map.InvokeAsync(() => app.Storage.Map.Fire(MapboxMap.Events.StyleLoad));
+        map.WaitForAssertion(() => Assert.Equal(2, Drawn()), Wait);
+
+        await app.Context.DisposeComponentsAsync();
+        var calls = app.Storage.Map.Calls.Count;
+        geolocation.OnPositionUpdated(new GeolocationCoordinates(-27.40, 153.1));
+        await Task.Delay(200);
+        Assert.Equal(calls, app.Storage.Map.Calls.Count);
+    }
+
+    [Fact]
+    public async Task Locate_GivesTheBrowsersPositionAndAFailedRequestEndsCleanly()
+    {
+        await using var app = new App();
+        var geolocation = (GeolocationService)app.Get<IGeolocationService>();
+
+        await Assert.ThrowsAsync<JSException>(geolocation.GetGeolocationCoordinates);
+        app.Storage.Position = new GeolocationCoordinates(-27.47, 153.02);
+        Assert.Equal(app.Storage.Position, await geolocation.GetGeolocationCoordinates());
+
+        await geolocation.DisposeAsync();
+    }
+
+    [Fact]
+    public async Task SiteDetails_FollowsGreyScaleUntilItIsGone()
+    {
+        await using var app = new App();
+        var preferences = app.Get<IUserPreferenceService>();
+        var details = app.Render<SiteDetails>();
+        await details.InvokeAsync(() => details.Instance.SetSiteLabel(new SiteLabel { SiteId = 101, Name = "Northway Sandgate", PriceBand = 2, Price = "186.5" }));
+
+        await details.InvokeAsync(() => preferences.HandleGreyScaleModeChanged(true));
+        var shown = details.Instance;
+        Assert.EndsWith("pin-2-grey.png", shown.PriceBandImage);
+
+        await app.Context.DisposeComponentsAsync();
+        await preferences.HandleGreyScaleModeChanged(false);
+        Assert.EndsWith("pin-2-grey.png", shown.PriceBandImage);
     }
 }

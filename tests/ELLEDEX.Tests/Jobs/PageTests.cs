@@ -1,9 +1,12 @@
 using Bunit;
 using ELLEDEX.Client.Shared.Pages;
+using ELLEDEX.Client.Shared.Shared.Inputs;
 using ELLEDEX.Client.Shared.Shared.Profile;
+using ELLEDEX.Shared.Models;
 using ELLEDEX.Shared.Models.Options;
 using ELLEDEX.Tests.Harness;
 using Microsoft.AspNetCore.Components;
+using MudBlazor;
 
 namespace ELLEDEX.Tests.Jobs;
 
@@ -78,5 +81,25 @@ public class PageTests
         Assert.Equal("Tess", app.State.UserByToken("test-user-token-1")!.FirstName);
         update().Click();
         account.WaitForAssertion(() => Assert.Contains("No changes detected", account.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task SingleSelect_APickInTheDropdownIsReported()
+    {
+        await using var app = new App();
+        app.Storage.WindowWidth = 1280;
+        PricingMapFuel[] fuels = [new() { FuelId = 2, Name = "Unleaded" }, new() { FuelId = 3, Name = "Diesel" }];
+        List<PricingMapFuel> picked = [];
+        var select = app.Render<SingleSelect<PricingMapFuel>>(p => p
+            .Add(c => c.Data, fuels).Add(c => c.TextField, "Name").Add(c => c.ValueField, "FuelId").Add(c => c.Label, "Fuel")
+            .Add(c => c.OnSelectChange, picked.Add));
+        select.WaitForAssertion(() => select.FindComponent<MudSelect<PricingMapFuel>>(), Wait);
+        var dropdown = select.FindComponent<MudSelect<PricingMapFuel>>();
+
+        await dropdown.InvokeAsync(() => dropdown.Instance.ValueChanged.InvokeAsync(fuels[1]));
+
+        Assert.Equal([fuels[1]], picked);
+        Assert.Same(fuels[1], select.Instance.Value);
+        Assert.Same(fuels[1], dropdown.Instance.Value);
     }
 }

@@ -5,7 +5,7 @@ namespace ELLEDEX.Tests.Jobs;
 
 public class PricingMapTests
 {
-    private const int Unleaded = 2, UnleadedAndE10 = 999, PrivateSite = 102, PublicSite = 101;
+    private const int Unleaded = 2, UnleadedAndE10 = 999, PrivateSite = 102, OtherPrivateSite = 107, PublicSite = 101;
 
     [Fact]
     public async Task RegionSites_CarryTheBandsOfTheirCurrentPrices()
@@ -48,6 +48,11 @@ public class PricingMapTests
         Assert.Equal(app.State.PriceOf(PrivateSite, Unleaded)!.Value.Point.Price, revealed!.Price);
         Assert.Equal(1, prices.QuotaUsed);
         Assert.Equal(app.State.Data.DailyRevealQuota - 1, prices.RemainingQuota);
+
+        // A combined fuel's price is revealed as its cheapest member's.
+        var combined = await prices.GetPrice(OtherPrivateSite, UnleadedAndE10, isPublic: false, forceRefresh: true, useCache: true);
+        Assert.Equal(app.State.PriceOf(OtherPrivateSite, UnleadedAndE10)!.Value.Point.Price, combined!.Price);
+        Assert.Equal(2, prices.QuotaUsed);
     }
 
     [Fact]

@@ -1,7 +1,12 @@
+using Bunit;
+using ELLEDEX.Client.Shared.Resources;
 using ELLEDEX.Client.Shared.Services.Interface;
+using ELLEDEX.Client.Shared.Shared.Dialogs;
 using ELLEDEX.Shared.Models;
 using ELLEDEX.Shared.Models.Enum;
 using ELLEDEX.Tests.Harness;
+using Microsoft.Extensions.Localization;
+using MudBlazor;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
@@ -53,6 +58,28 @@ public class ProfileTests
         // A refused update is an error, not a wrong code.
         await app.Get<IAuthorisationService>().SignOutAsync();
         Assert.NotEqual(UpdateProfileResultEnum.EmailInvalidCode, await server.UpdateUserProfile(taken));
+    }
+
+    [Fact]
+    public async Task EmailVerificationDialog_SaysWhenTheServerCannotBeReachedAndLetsTheUserRetry()
+    {
+        await using var app = new App();
+        await app.SignInAsync();
+        var L = app.Get<IStringLocalizer<Global>>();
+        var dialogs = app.Context.Render<MudDialogProvider>();
+        _ = dialogs.InvokeAsync(() => EmailVerificationDialog.Show(app.Get<IDialogService>(), "tess@example.com"));
+        dialogs.WaitForAssertion(() => Assert.Contains("Resend", dialogs.Markup), TimeSpan.FromSeconds(10));
+        var button = (string text) => dialogs.FindAll("button").First(b => b.TextContent.Contains(L[text]));
+
+        await app.Server.DisposeAsync();
+        button("EmailVerification.ResendCode").Click();
+        dialogs.WaitForAssertion(() => Assert.Contains(L["EmailVerification.Message.SendCodeError"], dialogs.Markup));
+        Assert.False(button("EmailVerification.ResendCode").HasAttribute("disabled"));
+
+        dialogs.Find("input").Change("123456");
+        button("EmailVerification.Verify").Click();
+        dialogs.WaitForAssertion(() => Assert.Contains(L["EmailVerification.Error.VerificationError"], dialogs.Markup));
+        Assert.False(button("EmailVerification.Verify").HasAttribute("disabled"));
     }
 
     [Fact]

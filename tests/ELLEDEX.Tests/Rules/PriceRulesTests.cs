@@ -80,5 +80,22 @@ public class PriceRulesTests
 
         first.LastUpdatedDate = DateTime.UtcNow.AddHours(-2);
         Assert.NotSame(first, await regions.GetPriceBands(1, 2));
+
+        // A local time's offset reaches the server, which has nothing newer.
+        Assert.True((await app.Get<IPricingRegionService>().GetPricingMapPriceBands(1, 2, DateTime.Now)).NotModified);
+    }
+
+    [Fact]
+    public async Task GlobalBands_AreKeptUntilTheyExpire()
+    {
+        await using var app = new App();
+        var regions = app.Get<IPriceRegionHelper>();
+
+        var first = await regions.GetPricingRegionGlobalBands(2);
+        Assert.NotEmpty(first.PricingRegionGlobalBands);
+        Assert.Same(first, await regions.GetPricingRegionGlobalBands(2));
+
+        first.PricingRegionGlobalBands.ForEach(b => b.LastUpdatedDate = DateTime.UtcNow.AddHours(-2));
+        Assert.NotSame(first, await regions.GetPricingRegionGlobalBands(2));
     }
 }

@@ -21,9 +21,9 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
         {
             var http = _httpClientFactory.CreateClient("ElroZa.Web.Server");
             var result = await http.PostAsync("api/ContactUs/SendContactUs", JsonContent.Create(contactUsMsg));
-            // Success needs both no failed response since the last success seen by the interceptor
-            // and a body reading "true" in any case. The body is read by blocking on Result.
-            return _httpClientInterceptorService.IsSuccess() && result.Content.ReadAsStringAsync().Result.ToLower().Equals("true");
+            // Success needs both a success status and a body reading "true" in any case. The body
+            // is read by blocking on Result.
+            return result.IsSuccessStatusCode && result.Content.ReadAsStringAsync().Result.ToLower().Equals("true");
         }
     }
 }

@@ -64,8 +64,9 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
             }
             catch (Exception ex)
             {
-                // A failed JS call completes the same task that is awaited below. The handler
-                // added above stays in the dictionary, so disposal later faults it again.
+                // A failed JS call completes the same task that is awaited below, and its handler
+                // is removed so that disposal does not fault it again.
+                CallbackHandlers.TryRemove(callbackId, out _);
                 tcs.SetException(ex);
             }
 

@@ -29,7 +29,7 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
 
         /// <summary>
         /// Matched by substring against the request path, so failures on these routes never show a
-        /// message but still count as failures.
+        /// message and are not counted.
         /// </summary>
         private ICollection<string> _requestsToHideErrorsFor = new HashSet<string> { "/api/User/SendEmailVerificationCode" };
         /// <summary>
@@ -102,13 +102,13 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
                 return;
             }
 
-            _requestsWithoutSuccess++;
             var requestPath = e.Request.RequestUri?.LocalPath;
             var responseStatusCode = e?.Response?.StatusCode;
 
             if (requestPath != null && _requestsToHideErrorsFor.Any(s => requestPath.Contains(s)))
                 return;
 
+            _requestsWithoutSuccess++;
             // Only the first failure in a streak shows a message, so a burst of failing calls does
             // not stack snackbars.
             if (_requestsWithoutSuccess == 1)
@@ -118,7 +118,7 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
                     switch (responseStatusCode.Value)
                     {
                         case HttpStatusCode.NotFound:
-                            _snackbar.Add(_L["Api.Error.NotFound"], Severity.Error);
+                            _snackbar.Add(_L["API.Error.NotFound"], Severity.Error);
                             break;
 
                         case HttpStatusCode.Unauthorized:

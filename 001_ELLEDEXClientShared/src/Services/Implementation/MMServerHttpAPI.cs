@@ -184,14 +184,12 @@ public class MMServerHttpAPI : IMMServerAPI, IDisposable
 
     public async Task<bool> UpdatePassword(string newPassword, string verificationCode)
     {
-        await _http.PostAsJsonAsync("api/User/UpdatePassword", new ChangePasswordPayload()
+        var response = await _http.PostAsJsonAsync("api/User/UpdatePassword", new ChangePasswordPayload()
         {
             Password = newPassword,
             VerificationCode = verificationCode
         });
-        // The response is not inspected; the result depends on the interceptor's shared failure
-        // count, which another concurrent request can reset or raise.
-        return _httpClientInterceptor.IsSuccess();
+        return response.IsSuccessStatusCode;
     }
 
     public async Task<bool> SendEmailVerification(string email, CultureInfo culture)

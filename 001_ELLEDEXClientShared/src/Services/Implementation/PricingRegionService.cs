@@ -69,8 +69,9 @@ public class PricingRegionService : IPricingRegionService
         try
         {
             // The "O" round-trip format keeps the full precision and the Kind marker of the
-            // timestamp, for example 2024-01-02T03:04:05.0000000Z for a UTC value.
-            result = await _http.GetAsync($"api/Pricing/GetPricingMapPriceBands?regionId={regionId}&fuelId={fuelId}&lastTimestamp={lastTimestamp.ToString("O")}");
+            // timestamp, for example 2024-01-02T03:04:05.0000000Z for a UTC value. It is escaped,
+            // so the + of a local offset is not read as a space.
+            result = await _http.GetAsync($"api/Pricing/GetPricingMapPriceBands?regionId={regionId}&fuelId={fuelId}&lastTimestamp={Uri.EscapeDataString(lastTimestamp.ToString("O"))}");
         }
         catch (Exception)
         {

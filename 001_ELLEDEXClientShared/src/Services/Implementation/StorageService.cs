@@ -70,13 +70,12 @@ public class StorageService : IStorageService
         if (!StorePreferenceData)
         {
             var userId = await UserId();
-            // This list is not the same as the set of consent-guarded writes.
-            // DailyAvgGraphOptionsKey is written under consent but is not purged here.
             await _localStorage.RemoveItemsAsync(new List<string>()
             {
                 DarkModeKey,
                 MapRegionKey,
                 DailyAvgGraphKey,
+                DailyAvgGraphOptionsKey,
                 MapViewKey,
                 MapSelectedItemsKey,
                 MapStyleKey,

@@ -35,7 +35,7 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
 
         /// <summary>
         /// The first code is sent as soon as the dialog opens, so the resend button is only needed
-        /// when it fails or expires. Exceptions are swallowed and the dialog still opens.
+        /// when it fails or expires. A failed send, thrown or not, opens the dialog with an alert.
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
@@ -52,7 +52,7 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
             }
             catch
             {
-                // pass
+                ToggleAlert(true, _L["EmailVerification.Message.SendCodeError"], Severity.Error);
             }
             await base.OnInitializedAsync();
         }
@@ -84,8 +84,7 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
             try
             {
                 bool result = await MMServerAPI.SendEmailVerification(Email, CultureInfo.CurrentCulture);
-                // Reset only on the success path; if the call throws, the catch leaves the flag
-                // true and the resend button stays disabled.
+                // The catch below resets the flag too, so the resend button is enabled again.
                 _processingSendCode = false;
 
                 if (result)
@@ -105,7 +104,8 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
             }
             catch
             {
-                // pass
+                _processingSendCode = false;
+                ToggleAlert(true, _L["EmailVerification.Message.SendCodeError"], Severity.Error);
             }
 
             if (VerificationCodeInput is not null)
@@ -140,8 +140,7 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
             try
             {
                 EmailVerificationResponse result = await MMServerAPI.IsEmailVerificationCodeValid(code);
-                // As with sending, an exception skips this reset and leaves the verify button
-                // disabled and showing progress.
+                // As with sending, the catch below resets the flag too, so the user can retry.
                 _processingValidateCode = false;
 
                 switch (result.Result)
@@ -176,7 +175,8 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
             }
             catch
             {
-                // pass
+                _processingValidateCode = false;
+                ToggleAlert(true, _L["EmailVerification.Error.VerificationError"], Severity.Error);
             }
         }
 

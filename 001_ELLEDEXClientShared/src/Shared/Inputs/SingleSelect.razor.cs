@@ -122,6 +122,13 @@ public class SingleSelect<T> : ComponentBase {
             selectBuilder.OpenComponent<MudSelect<T>>(5);
             selectBuilder.AddAttribute(6, "Label", Label);
             selectBuilder.AddAttribute(7, "Variant", Variant.Outlined);
+            // A pick in the dropdown is reported as the dialog reports it.
+            selectBuilder.AddAttribute(44, "Value", Value);
+            selectBuilder.AddAttribute(45, "ValueChanged", EventCallback.Factory.Create<T>(this, async value => {
+                Value = value;
+                await ValueChanged.InvokeAsync(Value);
+                OnSelectChange?.Invoke(Value);
+            }));
             selectBuilder.AddAttribute(8, "ChildContent", (RenderFragment)(itemsBuilder => {
                 foreach (var row in Data) {
                     itemsBuilder.OpenComponent<MudSelectItem<T>>(9);
