@@ -67,14 +67,16 @@ public class ProfileTests
         await app.SignInAsync();
         var L = app.Get<IStringLocalizer<Global>>();
         var dialogs = app.Context.Render<MudDialogProvider>();
+        // The server answers once, then goes away.
+        await app.Get<IMMServerAPI>().GetUser();
+        await app.Server.DisposeAsync();
         _ = dialogs.InvokeAsync(() => EmailVerificationDialog.Show(app.Get<IDialogService>(), "tess@example.com"));
-        dialogs.WaitForAssertion(() => Assert.Contains("Resend", dialogs.Markup), TimeSpan.FromSeconds(10));
+        dialogs.WaitForAssertion(() => Assert.Contains(L["EmailVerification.ResendCode"], dialogs.Markup), TimeSpan.FromSeconds(10));
         var button = (string text) => dialogs.FindAll("button").First(b => b.TextContent.Contains(L[text]));
 
-        await app.Server.DisposeAsync();
         button("EmailVerification.ResendCode").Click();
-        dialogs.WaitForAssertion(() => Assert.Contains(L["EmailVerification.Message.SendCodeError"], dialogs.Markup));
-        Assert.False(button("EmailVerification.ResendCode").HasAttribute("disabled"));
+        dialogs.WaitForAssertion(() => Assert.False(dialogs.FindAll("button").Single(b => b.TextContent.Contains(L["EmailVerification.ResendCode"])).HasAttribute("disabled")));
+        Assert.Contains(L["EmailVerification.Message.SendCodeError"], dialogs.Markup);
 
         dialogs.Find("input").Change("123456");
         button("EmailVerification.Verify").Click();
