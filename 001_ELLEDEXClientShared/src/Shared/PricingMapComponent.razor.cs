@@ -282,6 +282,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		HandleZoomChange();
 		
 		MapLoaded = true;
+		await LoadUserPositionGeoJson();
 		await StartWatchingPosition();
 	}
 
@@ -1769,7 +1770,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		};
 
 		// Nothing is drawn before MapLoaded is set at the end of OnMapLoad, so position updates
-		// that arrive earlier are only stored in _LastKnownUserPoint.
+		// that arrive earlier are stored in _LastKnownUserPoint and drawn then.
 		if (_Map != null && MapLoaded)
 		{
 			var userSelectPointSource = JsonSerializer.Serialize(userLocationFeature);

@@ -21,14 +21,17 @@ public class MapComponentTests
         JsonSerializer.Serialize(new[] { new { type = "Feature", properties = new { regionid = id, name } } });
 
     /// <summary>
-    /// The map as Index places it, loaded over region 1, with Unleaded chosen.
+    /// The map as Index places it, loaded over region 1, with Unleaded chosen; onMapLoad does
+    /// Index's part when the map has loaded.
     /// </summary>
-    private static async Task<IRenderedComponent<PricingMapComponent>> LoadMap(App app, List<SiteLabel> clicked, List<PriceRevealProperties> revealed)
+    private static async Task<IRenderedComponent<PricingMapComponent>> LoadMap(App app, List<SiteLabel> clicked, List<PriceRevealProperties> revealed, Func<PricingMapComponent, Task>? onMapLoad = null)
     {
         app.Storage.Map.Features = layers => layers.Contains("counties") ? Region(1, "Brisbane North") : "[]";
-        var map = app.Render<PricingMapComponent>(p => p
+        IRenderedComponent<PricingMapComponent>? map = null;
+        map = app.Render<PricingMapComponent>(p => p
             .Add(c => c.OnSiteClick, clicked.Add)
-            .Add(c => c.OnPriceReveal, revealed.Add));
+            .Add(c => c.OnPriceReveal, revealed.Add)
+            .Add(c => c.OnMapLoadCallback, _ => onMapLoad?.Invoke(map!.Instance) ?? Task.CompletedTask));
         await map.InvokeAsync(() => map.FindComponent<MapboxMap>().Instance.OnLoadCallback());
         // The map finishes loading without rendering again, so its flag is polled.
         for (var waited = TimeSpan.Zero; !map.Instance.MapLoaded && waited < Wait; waited += TimeSpan.FromMilliseconds(50))
@@ -102,14 +105,14 @@ public class MapComponentTests
     }
 
     [Fact]
-    public async Task UserLocation_IsDrawnAgainAfterAStyleLoadAndNoLongerOnceTheMapIsGone()
+    public async Task UserLocation_IsDrawnOnLoadAndAfterAStyleLoadAndNoLongerOnceTheMapIsGone()
     {
         await using var app = new App();
-        var map = await LoadMap(app, [], []);
         var geolocation = (GeolocationService)app.Get<IGeolocationService>();
         int Drawn() => app.Storage.Map.Calls.Count(c => c.Identifier == "addLayer" && ((string)c.Args[1]!).Contains("Layer_userLocationLayer"));
 
-        geolocation.OnPositionUpdated(new GeolocationCoordinates(-27.39, 153.0));
+        // As Index does: the position found while the map loads is shown.
+        var map = await LoadMap(app, [], [], m => m.GeolocateTriggered(new Blazor.Mapbox.Models.LngLat { Lat = -27.39f, Lng = 153.0f }));
         map.WaitForAssertion(() => Assert.Equal(1, Drawn()), Wait);
         await map.InvokeAsync(() => app.Storage.Map.Fire(MapboxMap.Events.StyleLoad));
         map.WaitForAssertion(() => Assert.Equal(2, Drawn()), Wait);
