@@ -898,7 +898,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 				// If we previously selected a nearestSite, that has now been reloaded we need to update it, and refresh the layer 
 				if (SelectedSiteFeature != null && SelectedSiteFeature.SiteProperties.SiteId == site.Id)
 				{
-					var refreshUserSelect = SelectedSiteFeature.SiteProperties.PriceBand != site.PriceBand;
+					var refreshUserSelect = SelectedSiteFeature.SiteProperties.PriceBand != priceBand;
 
 					SelectedSiteFeature = feature;
 
