@@ -147,7 +147,7 @@ public class PriceHelper : IPriceHelper
         return null;
     }
 
-    public async Task<PriceRecord?> GetPrice(int siteId, int fuelId, bool isPublic, bool bRevealPrice, bool loggedIn)
+    public async Task<PriceRecord?> GetPrice(int siteId, int fuelId, bool isPublic, bool revealPrice, bool loggedIn)
     {
         // A fuel id of 0 never yields a price and never triggers a fetch.
         if (fuelId == 0) return null;
@@ -164,7 +164,7 @@ public class PriceHelper : IPriceHelper
             await LoadPublicPrices(new List<int> { siteId }, fuelId);
             return await GetCachedPrice(siteId, fuelId);
         }
-        else if(loggedIn && bRevealPrice)
+        else if(loggedIn && revealPrice)
         {
             try
             {

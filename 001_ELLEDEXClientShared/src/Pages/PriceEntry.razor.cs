@@ -220,7 +220,7 @@ public partial class PriceEntry
         }
         else
         {
-            var record = await PriceHelper.GetPrice(siteId, fuelId, SiteDetails.Public, forceRefresh: false, useCache: true);
+            var record = await PriceHelper.GetPrice(siteId, fuelId, SiteDetails.Public, revealPrice: false, loggedIn: true);
 
             return (record, false);
         }

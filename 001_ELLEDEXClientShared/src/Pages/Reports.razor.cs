@@ -37,7 +37,7 @@ namespace ELLEDEX.Client.Shared.Pages
 
         ChartConfiguration _configuration = new();
 
-        private IEnumerable<PricingMapFuel> _isFuelList { get; set; } = Enumerable.Empty<PricingMapFuel>();
+        private IEnumerable<PricingMapFuel> _fuelList { get; set; } = Enumerable.Empty<PricingMapFuel>();
 
         protected override async Task OnInitializedAsync()
         {
@@ -110,7 +110,7 @@ namespace ELLEDEX.Client.Shared.Pages
                     SelectedCityId = cityId;
                     // An unknown fuel id leaves the fuel null while the city is set, so the
                     // saved-choice fallback is skipped.
-                    SelectedFuel = _isFuelList.Where(f => f.FuelId == fuelId).FirstOrDefault();
+                    SelectedFuel = _fuelList.Where(f => f.FuelId == fuelId).FirstOrDefault();
                 }
             }
         }
@@ -140,13 +140,13 @@ namespace ELLEDEX.Client.Shared.Pages
         private async Task GetForecastChartSources()
         {
             var config = await _storageService.GetPricingMapConfig();
-            _isFuelList = config?.FuelTypes;
-            // When no map config is stored, the fuel types are fetched from the service using
-            // config 1.
-            if(_isFuelList is null)
+            _fuelList = config?.FuelTypes;
+            // When no map config is stored, the fuel types are fetched from the service for
+            // country 1.
+            if(_fuelList is null)
             {
-                var _configuration = await _pricingRegionService.GetPricingMapConfig(1);
-                _isFuelList = _configuration?.FuelTypes;
+                config = await _pricingRegionService.GetPricingMapConfig(1);
+                _fuelList = config?.FuelTypes;
             }
         }
 

@@ -184,7 +184,7 @@ public partial class DailyAvgGraph
         // key. Points whose Value is null are dropped, so a fuel may end up with an empty series.
         foreach (var f in _fuels.DistinctBy(f => f.FuelId))
         {
-            var vr = graphPoints.Where(gp => gp.Value is not null && f.FuelId == gp.FuelId)
+            var chartPoints = graphPoints.Where(gp => gp.Value is not null && f.FuelId == gp.FuelId)
                                 .Select(gp => new ChartPoint()
                                 {
                                     Value = (double)gp.Value,
@@ -193,7 +193,7 @@ public partial class DailyAvgGraph
                                 })
                                 .ToList();
 
-            _graphPointsData.Add(f.FuelId, vr);
+            _graphPointsData.Add(f.FuelId, chartPoints);
         }
     }
 
@@ -212,17 +212,17 @@ public partial class DailyAvgGraph
     /// </summary>
     private IEnumerable<string> GetChartCategory()
     {
-        var vr = Enumerable.Empty<string>();
+        var categories = Enumerable.Empty<string>();
 
         if (_graphPointsData.Any())
         {
             // Categories come from the first fuel series only, so every other series is plotted
             // against these dates by index; a series with a different set of dates lines up
             // against the wrong labels.
-            vr = _graphPointsData.Values.First().Select(gp => gp.Date.ToString("dd/MM"));
+            categories = _graphPointsData.Values.First().Select(gp => gp.Date.ToString("dd/MM"));
         }
 
-        return vr;
+        return categories;
     }
 
     /// <summary>
@@ -461,7 +461,7 @@ public partial class DailyAvgGraph
     /// </summary>
     private string GetToolTipFuelText(ChartPoint p)
     {
-        var vr = string.Empty;
+        var text = string.Empty;
 
         if (p != null)
         {
@@ -471,10 +471,10 @@ public partial class DailyAvgGraph
             var fuel = _fuels.Where(f => f.FuelId == p.FuelId).First();
             var position = _displayedFuel[fuel];
 
-            vr = $"{position}. {_cities.Where(c => c.CityId == fuel.CityId).FirstOrDefault()?.Name}-{fuel.Name}:";
+            text = $"{position}. {_cities.Where(c => c.CityId == fuel.CityId).FirstOrDefault()?.Name}-{fuel.Name}:";
         }
 
-        return vr;
+        return text;
     }
 
     /// <summary>

@@ -65,8 +65,8 @@ public class ErrorHandler : ComponentBase
 
     #endregion
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        __builder.AddMarkupContent(0, "<div></div>");
+        builder.AddMarkupContent(0, "<div></div>");
     }
 }

@@ -94,10 +94,10 @@ namespace ELLEDEX.Client.Shared.Shared {
         }
         public async Task LoadPricingMapConfig() {
 
-            // The config is always fetched for region 1.
-            int defaultRegion = 1;
+            // The config is always fetched for country 1.
+            int defaultCountryId = 1;
 
-            var configPayload = await _pricingRegionService.GetPricingMapConfig(defaultRegion);
+            var configPayload = await _pricingRegionService.GetPricingMapConfig(defaultCountryId);
 
             await _storageService.SavePricingMapConfig(configPayload);
 

@@ -18,12 +18,12 @@ public partial class NavMenuWeb
     /// <summary>
     /// Adds only, so a click on an already open menu keeps it open; only mouse leave closes it.
     /// </summary>
-    private void ToggleMenuOpen(int menuId)
+    private void OpenMenu(int menuId)
     {
         _bagOfOpenedMenus.Add(menuId);
     }
 
-    private void ToggleMenuClose(int menuId)
+    private void CloseMenu(int menuId)
     {
         _bagOfOpenedMenus.Remove(menuId);
     }

@@ -253,10 +253,10 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 
 		if (SelectedSiteFeature != null)
 		{
-			var bAutoReveal = await GetAutoReveal();
-			if (!bAutoReveal)
+			var autoReveal = await GetAutoReveal();
+			if (!autoReveal)
 			{
-				bAutoReveal = await _storageService.GetUserPriceRevealAfterLogin();
+				autoReveal = await _storageService.GetUserPriceRevealAfterLogin();
 			}
 
 			// The post-login reveal flag is cleared whether or not it was used, so it applies to
@@ -267,7 +267,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 				? await CreateSiteLabel(SelectedSiteFeature.SiteProperties)
 				: new SiteLabel();
 
-			siteLabel = await GetPriceLabel(siteLabel, bAutoReveal);
+			siteLabel = await GetPriceLabel(siteLabel, autoReveal);
 			await OnSiteClick.InvokeAsync(siteLabel);
 		}
 
@@ -421,13 +421,13 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 			if (siteFeature != null)
 			{
 				SelectedPoint = siteFeature.Geometry;
-				var bAutoReveal = await GetAutoReveal();
+				var autoReveal = await GetAutoReveal();
 
 				siteLabel = siteFeature.SiteProperties != null
 					? await CreateSiteLabel(siteFeature.SiteProperties)
 					: new SiteLabel();
 
-				siteLabel = await GetPriceLabel(siteLabel, bAutoReveal);
+				siteLabel = await GetPriceLabel(siteLabel, autoReveal);
 			}
 		}
 		else
@@ -1079,7 +1079,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		return nearestSite;
 	}
 
-	private async Task<SiteLabel> GetPriceLabel(SiteLabel siteLabel, bool bRevealPrice)
+	private async Task<SiteLabel> GetPriceLabel(SiteLabel siteLabel, bool revealPrice)
 	{
 		/* If band 0 needs to find it from the pricingmap (This would happen if it was clicked or revealed before the pricebands loaded) */
 		if (siteLabel.PriceBand == 0 && siteLabel.RegionId > 0)
@@ -1094,7 +1094,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 			}
 		}
 
-		var priceResponse = await GetSitePrice(siteLabel.SiteId, SelectedFuelId, siteLabel.Public, bRevealPrice);
+		var priceResponse = await GetSitePrice(siteLabel.SiteId, SelectedFuelId, siteLabel.Public, revealPrice);
 
 		if (priceResponse != null)
 		{
@@ -1170,10 +1170,10 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		return true;
 	}
 
-	private async Task<PriceRecord> GetSitePrice(int siteId, int selectedFuelId, bool publicPrices, bool bRevealPrice)
+	private async Task<PriceRecord> GetSitePrice(int siteId, int selectedFuelId, bool publicPrices, bool revealPrice)
 	{
 		var isLoggedIn = await IsLoggedIn();
-		return await _priceHelper.GetPrice(siteId, selectedFuelId, publicPrices, bRevealPrice, isLoggedIn);
+		return await _priceHelper.GetPrice(siteId, selectedFuelId, publicPrices, revealPrice, isLoggedIn);
 	}
 
 	private async Task<string> GetPriceBandLabel(int priceBandId)
@@ -1409,13 +1409,13 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		var response = await _priceRegionHelper.GetPricingRegionGlobalBands(SelectedFuelId);
 
 		var colourParams = "";
-		foreach (var by in response.PricingRegionGlobalBands)
+		foreach (var regionBand in response.PricingRegionGlobalBands)
 		{
-			var regionId = by.PricingRegionId;
+			var regionId = regionBand.PricingRegionId;
 			// BandId is 1-based while the colour list is 0-based: BandId 3 takes the third
 			// comma-separated colour. The colour setting must hold at least as many entries as the
 			// highest band, or the lookup throws.
-			var color = regionColors[by.BandId - 1];
+			var color = regionColors[regionBand.BandId - 1];
 			// This builds a flat list of region id and colour pairs with a trailing comma, e.g.
 			// 12,"#aabbcc",15,"#ddeeff", for the region layer style to consume.
 			colourParams += $"{regionId},\"{color}\",";

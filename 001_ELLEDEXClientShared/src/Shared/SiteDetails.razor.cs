@@ -196,7 +196,7 @@ public class SiteDetails: ComponentBase, IAsyncDisposable
 
     // handle price reveal or entry click, and take appropriate action depending on
     // platform (WASM or MAUI) and login status
-    public async Task  HandlPriceRevealAndEntrySignIn(bool priceReveal, bool priceEntry)
+    public async Task HandlePriceRevealAndEntrySignIn(bool priceReveal, bool priceEntry)
     {
         if (!_deviceInfoProvider.IsMauiApp())
         {
@@ -411,7 +411,7 @@ public class SiteDetails: ComponentBase, IAsyncDisposable
                 {
                     content.OpenElement(46, "div");
                     content.AddAttribute(47, "class", "mud-theme-primary price-reveal-entry-buttons");
-                    content.AddAttribute(48, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => HandlPriceRevealAndEntrySignIn(true, false)));
+                    content.AddAttribute(48, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => HandlePriceRevealAndEntrySignIn(true, false)));
                     content.OpenComponent<MudIcon>(49);
                     content.AddAttribute(50, "Icon", RevealIcon);
                     content.AddAttribute(51, "Style", "margin-bottom: -4px;");
@@ -422,7 +422,7 @@ public class SiteDetails: ComponentBase, IAsyncDisposable
                 builder.CloseComponent();
             }
             // A signed-in user gets a plain link to the entry page; a signed-out user goes through
-            // HandlPriceRevealAndEntrySignIn.
+            // HandlePriceRevealAndEntrySignIn.
             builder.OpenComponent<AuthorizeView>(53);
             builder.AddAttribute(54, "Authorized", (RenderFragment<AuthenticationState>)(context => content =>
             {
@@ -442,7 +442,7 @@ public class SiteDetails: ComponentBase, IAsyncDisposable
             {
                 content.OpenElement(64, "div");
                 content.AddAttribute(65, "class", "mud-theme-primary price-reveal-entry-buttons");
-                content.AddAttribute(66, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => HandlPriceRevealAndEntrySignIn(false, true)));
+                content.AddAttribute(66, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => HandlePriceRevealAndEntrySignIn(false, true)));
                 content.OpenComponent<MudIcon>(67);
                 content.AddAttribute(68, "Icon", EntryIcon);
                 content.AddAttribute(69, "Style", "margin-bottom: -4px;");

@@ -40,17 +40,17 @@ public class PricingMapTests
         await using var app = new App();
         var prices = app.Get<IPriceHelper>();
 
-        Assert.Null(await prices.GetPrice(PrivateSite, Unleaded, isPublic: false, forceRefresh: true, useCache: false));
+        Assert.Null(await prices.GetPrice(PrivateSite, Unleaded, isPublic: false, revealPrice: true, loggedIn: false));
 
         await app.SignInAsync();
-        var revealed = await prices.GetPrice(PrivateSite, Unleaded, isPublic: false, forceRefresh: true, useCache: true);
+        var revealed = await prices.GetPrice(PrivateSite, Unleaded, isPublic: false, revealPrice: true, loggedIn: true);
 
         Assert.Equal(app.State.PriceOf(PrivateSite, Unleaded)!.Value.Point.Price, revealed!.Price);
         Assert.Equal(1, prices.QuotaUsed);
         Assert.Equal(app.State.Data.DailyRevealQuota - 1, prices.RemainingQuota);
 
         // A combined fuel's price is revealed as its cheapest member's.
-        var combined = await prices.GetPrice(OtherPrivateSite, UnleadedAndE10, isPublic: false, forceRefresh: true, useCache: true);
+        var combined = await prices.GetPrice(OtherPrivateSite, UnleadedAndE10, isPublic: false, revealPrice: true, loggedIn: true);
         Assert.Equal(app.State.PriceOf(OtherPrivateSite, UnleadedAndE10)!.Value.Point.Price, combined!.Price);
         Assert.Equal(2, prices.QuotaUsed);
     }
@@ -61,7 +61,7 @@ public class PricingMapTests
         await using var app = new App();
 
         var response = await app.Get<IPricingService>().GetPublicSitePrices(Unleaded, [PublicSite, PrivateSite]);
-        var publicPrice = await app.Get<IPriceHelper>().GetPrice(PublicSite, Unleaded, isPublic: true, forceRefresh: false, useCache: false);
+        var publicPrice = await app.Get<IPriceHelper>().GetPrice(PublicSite, Unleaded, isPublic: true, revealPrice: false, loggedIn: false);
 
         Assert.Equal([PublicSite], response.Prices.Select(p => p.SiteId));
         Assert.Equal(response.Prices[0].Price, publicPrice!.Price);

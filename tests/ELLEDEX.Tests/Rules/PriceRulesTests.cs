@@ -34,7 +34,7 @@ public class PriceRulesTests
         await using var app = new App();
         await app.SignInAsync();
         var prices = app.Get<IPriceHelper>();
-        var published = await prices.GetPrice(101, 2, isPublic: true, forceRefresh: false, useCache: false);
+        var published = await prices.GetPrice(101, 2, isPublic: true, revealPrice: false, loggedIn: false);
 
         await prices.UpdateUserPrice([new UserSiteFuelPrice { SiteId = 101, FuelId = 2, Price = 1700 }]);
         Assert.Equal(1700, (await prices.GetCachedPrice(101, 2))!.Price);

@@ -11,7 +11,7 @@ public interface IPriceHelper
 	Task<PriceRecord?> GetCachedPrice(int SiteId, int FuelId);
 	Task<PriceRecord?> GetNonUserCachedPrice(int SiteId, int FuelId);
 	Task<PriceRecord?> GetUserCachedPrice(int SiteId, int FuelId);
-	Task<PriceRecord?> GetPrice(int siteId, int fuelId, bool isPublic, bool forceRefresh, bool useCache);
+	Task<PriceRecord?> GetPrice(int siteId, int fuelId, bool isPublic, bool revealPrice, bool loggedIn);
 	Task UpdateUserPrice(IEnumerable<UserSiteFuelPrice> enteredPrices);
 	List<int> CheckForHardCodedCombinedFuel(int fuelId);
 	Task LoadPublicPrices(List<int> siteIds, int fuelId);
