@@ -46,5 +46,5 @@ public static class PriceConversionHelper
     /// <param name="price">The price to convert, expressed as an integer.</param>
     /// <returns>The converted price as a decimal.</returns>
     public static decimal IntToDecimal(this in int price) =>
-        (decimal)price / 10.0m;
+        price / 10.0m;
 }

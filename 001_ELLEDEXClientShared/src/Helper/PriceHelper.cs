@@ -176,7 +176,7 @@ public class PriceHelper : IPriceHelper
                 {
                     retVal = new PriceRecord()
                     {
-                        Price = (int)privatePrice.Price,
+                        Price = privatePrice.Price,
                         UpdateDate = DateTime.UtcNow,
                         TransactionDate = privatePrice.TransactionDateUtc,
                         FuelId = privatePrice.FuelId == fuelId ? null : privatePrice.FuelId,
@@ -230,13 +230,13 @@ public class PriceHelper : IPriceHelper
 
             // This assumes the user cache has already been loaded by an earlier read, or else the
             // null-forgiving access throws; entered prices count as transacted now and carry
-            // collection method "N".
+            // the unverified community collection method.
             _userPrices![priceKey] = new PriceRecord()
             {
                 Price = p.Price,
                 UpdateDate = DateTime.UtcNow,
                 TransactionDate = DateTime.UtcNow,
-                CollectionMethod = "N"
+                CollectionMethod = CollectionMethods.CommunitySourcingUnverified
             };
         }
 

@@ -64,8 +64,7 @@ namespace ELLEDEX.Client.Shared.Pages
                 // The element reference is captured during the first render, so the feed can only
                 // start after it; a null result means the camera started and no error row is
                 // shown.
-                var error = await JS.InvokeAsync<string?>("startCameraFeed", _videoReference);
-                _lastError = error;
+                _lastError = await JS.InvokeAsync<string?>("startCameraFeed", _videoReference);
                 // The error arrives after rendering has finished, so a re-render is requested to
                 // show it.
                 StateHasChanged();

@@ -7,6 +7,8 @@ using ELLEDEX.Shared.Models;
 using Toolbelt.Blazor;
 using MudBlazor;
 using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.Localization;
+using ELLEDEX.Client.Shared.Resources;
 using ELLEDEX.Client.Shared.Services;
 
 namespace ELLEDEX.Client.Shared.Pages;
@@ -25,13 +27,13 @@ public partial class ContactUs : ComponentBase
         LastName = string.Empty,
         Phone = string.Empty,
         EmailAddress = string.Empty,
-        Message = String.Empty
+        Message = string.Empty
     };
 
     [CascadingParameter] private MudThemeProvider _themeProvider { get; set; } = default!;
 
     [Inject] private IContactUsService _contactUsService { get; set; } = default!;
-    [Inject] private Microsoft.Extensions.Localization.IStringLocalizer<Resources.Global> _L { get; set; } = default!;
+    [Inject] private IStringLocalizer<Global> _L { get; set; } = default!;
 
     private async void HandleValidSubmit(EditContext context)
     {

@@ -88,7 +88,7 @@ namespace ELLEDEX.Client.Shared.Pages
 
             // Show returns a nullable bool. A dialog closed without choosing (null) is treated the
             // same as Cancel (false), so only an explicit Yes goes on to delete.
-            if (confirm.GetValueOrDefault() == false)
+            if (!confirm.GetValueOrDefault())
             {
                 return;
             }
@@ -103,7 +103,7 @@ namespace ELLEDEX.Client.Shared.Pages
             // Runs only after the user confirmed in the dialog and the overlay has been rendered.
             // Only an explicit true counts as success; false leaves the account in place and takes
             // the else branch.
-            if (await MMServerAPI.DeleteData() == true)
+            if (await MMServerAPI.DeleteData())
             {
                 Snackbar.Add(_L["Profile.DeleteAccount.Success"], Severity.Success, options => { options.BackgroundBlurred = true; });
                 // The success notification is added before sign-out, so it is already queued when
@@ -112,7 +112,7 @@ namespace ELLEDEX.Client.Shared.Pages
 
                 // Navigation happens only inside the MAUI app; elsewhere this code leaves any
                 // redirect to the sign-out call.
-                if (DeviceInfoProvider.IsMauiApp() == true)
+                if (DeviceInfoProvider.IsMauiApp())
                 {
                     NavigationManager.NavigateTo("/");
                 }

@@ -78,7 +78,7 @@ namespace ELLEDEX.Client.Shared.Pages
         private bool _webMapBoxControlAttached = false;
 
         // Responsive break points for the above to be true.
-        private readonly MudBlazor.Breakpoint[] WEB_VIEW_SIZES = { MudBlazor.Breakpoint.Md, MudBlazor.Breakpoint.Lg, MudBlazor.Breakpoint.Xl, MudBlazor.Breakpoint.Xxl };
+        private readonly Breakpoint[] WEB_VIEW_SIZES = { Breakpoint.Md, Breakpoint.Lg, Breakpoint.Xl, Breakpoint.Xxl };
 
         // Unique ID for Fuel select responsiveness subscription.
         private readonly Guid _fuelSelectSubscription = Guid.NewGuid();
@@ -576,8 +576,6 @@ namespace ELLEDEX.Client.Shared.Pages
         /// </summary>
         public async Task<bool> VerifyVersionSupported()
         {
-            bool canUseApp;
-
             // Only bother checking for the mobile app.
             if (_deviceInfoProvider.IsMauiApp())
             {
@@ -604,12 +602,8 @@ namespace ELLEDEX.Client.Shared.Pages
                     return true;
                 }
             }
-            else
-            {
-                canUseApp = true;
-            }
 
-            return canUseApp;
+            return true;
         }
 
         /// <summary>
@@ -619,7 +613,7 @@ namespace ELLEDEX.Client.Shared.Pages
         public async Task<string> GetEnvironment()
         {
             //check if the app is running in mobile android
-            if (_deviceInfoProvider.GetDeviceType() != ELLEDEX.Shared.Models.Enum.DeviceType.Desktop && !_deviceInfoProvider.IsMauiApp())
+            if (_deviceInfoProvider.GetDeviceType() != DeviceType.Desktop && !_deviceInfoProvider.IsMauiApp())
             {
                 var userAgent = await _userAgentService.GetUserAgent();
 

@@ -59,9 +59,6 @@ public partial class PriceEntry
     IPriceRegionHelper PriceRegionHelper { get; set; } = default!;
 
     [Inject]
-    private IPricingRegionService _pricingRegionService { get; set; } = default!;
-
-    [Inject]
     private IGeolocationService GeolocationService { get; set; } = default!;
 
     private IDictionary<int, MudNumericField<decimal?>> PriceNumericFieldCollection { get; set; }
@@ -130,7 +127,7 @@ public partial class PriceEntry
                 return;
             }
 
-            var result = await _pricingRegionService.GetPricingMapConfig(1);
+            var result = await PricingRegionService.GetPricingMapConfig(1);
             var allFuelTypes = result.FuelTypes;
 
             PriceEntrySite.SiteCoordinates = new GeolocationCoordinates(SiteDetails.Latitude, SiteDetails.Longitude);
@@ -399,7 +396,7 @@ public partial class PriceEntry
                     // Every photo goes into the same "files" part name, with its own file name.
                     content.Add(content: fileContent, $"\"files\"", file.Name);
                 }
-                catch (IOException ex)
+                catch (IOException)
                 {
                     Snackbar.Add($"The photo {file.Name} could not be uploaded due to it's size.", Severity.Warning);
                 }

@@ -178,7 +178,7 @@ namespace ELLEDEX.Client.Shared.Pages
             // Clearing first means only one data-error warning is shown at a time.
             Snackbar.Clear();
             // Display snackbar in the centre of the screen
-            Snackbar.Configuration.PositionClass = "mud-snackbar-location-bottom-center";
+            Snackbar.Configuration.PositionClass = Defaults.Classes.Position.BottomCenter;
             Snackbar.Add("There was an error while trying to display data for the " + component, Severity.Warning);
         }
 

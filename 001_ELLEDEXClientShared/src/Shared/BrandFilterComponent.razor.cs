@@ -154,7 +154,7 @@ public class BrandFilterComponent : ComponentBase
         else if (SelectedAll && filteredList.Count() < Brands.Count())
         {
             SelectedAll = false;
-            SelectedBrands = filteredList.Where(b => b.BrandId != ALL_ID).Select(b => b);
+            SelectedBrands = filteredList.Where(b => b.BrandId != ALL_ID);
             manualChange = false;
         }
         else if (SelectedAll && filteredList.Count() == Brands.Count())
@@ -197,7 +197,7 @@ public class BrandFilterComponent : ComponentBase
 
     private string GetBrandFilterStyle()
     {
-        var color = (string)_themeProvider.Theme.PaletteLight.PrimaryDarken;
+        var color = _themeProvider.Theme.PaletteLight.PrimaryDarken;
         return "background-color:"+color+";";
     }
 

@@ -367,7 +367,7 @@ public partial class DailyAvgGraph
     private void DisplayMaxFuelAlert()
     {
         Snackbar.Clear();
-        Snackbar.Configuration.PositionClass = "mud-snackbar-location-bottom-center";
+        Snackbar.Configuration.PositionClass = Defaults.Classes.Position.BottomCenter;
         Snackbar.Add("A maximum of 6 items are viewable at a time, please clear the graph if you wish to view more.", Severity.Warning);
     }
 

@@ -6,6 +6,7 @@ using ELLEDEX.Shared.Models;
 using ELLEDEX.Shared.Models.ChartModels;
 using ELLEDEX.Shared.Models.Forecast;
 using MudBlazor;
+using Telerik.Blazor.Components;
 
 namespace ELLEDEX.Client.Shared.Shared;
 
@@ -25,7 +26,7 @@ public partial class ForecastChart : ComponentBase
     [Inject] private IStringLocalizer<Global> _L { get; set; }
 
 
-    Telerik.Blazor.Components.TelerikChart _chartUi;
+    TelerikChart _chartUi;
 
     IEnumerable<ChartPoint> _chartPointsData = Enumerable.Empty<ChartPoint>();
     IEnumerable<Forecast> _forecast = Enumerable.Empty<Forecast>();
@@ -43,7 +44,7 @@ public partial class ForecastChart : ComponentBase
         Breakpoint.Xl, Breakpoint.Lg
     };
 
-    MudBlazor.MudHidden forecastHidden;
+    MudHidden forecastHidden;
     private readonly Guid forecastSubscription = Guid.NewGuid();
 
     [Inject]

@@ -20,14 +20,12 @@ namespace ELLEDEX.Client.Shared.Shared {
         /// or Good yields an empty string, which is passed on as the image source.
         /// </summary>
         private string GetFace() {
-            var path = Forecast.Value switch {
+            return Forecast.Value switch {
                 ELLEDEX.Shared.Models.Enum.ForecastRating.Bad => "_content/ELLEDEX.Client.Shared/assets/faces/sad_face_200x200@4x.png",
                 ELLEDEX.Shared.Models.Enum.ForecastRating.Normal => "_content/ELLEDEX.Client.Shared/assets/faces/straight_face_200x200@4x.png",
                 ELLEDEX.Shared.Models.Enum.ForecastRating.Good => "_content/ELLEDEX.Client.Shared/assets/faces/happy_smile_200x200@4x.png",
                 _ => "",
             };
-
-            return path;
         }
 
         /// <summary>

@@ -40,8 +40,7 @@ public partial class PriceBandComponent : ComponentBase
 
     protected override async Task OnInitializedAsync()
 	{
-		var useGreyScale = await _storageService.GetGreyScaleOption();
-        UseGreyScale = useGreyScale;
+        UseGreyScale = await _storageService.GetGreyScaleOption();
 	}
 
     internal void SetPriceBandRegion(PriceBandRegionEventCallback selectedRegion)

@@ -102,10 +102,6 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		Style = MapStyleHelper.MapStyleToString(MapStyle.OpenStreetMapStreets)
 	};
 	private MapboxMap _Map;
-	private int _SelectedRegionId;
-	private int _SelectedFuelId;
-	private string _SelectedRegionName = "";
-	private MapGeometry _SelectedPoint = new MapGeometry();
 	private bool _HasFilteredLayer;
 
 	// Map state
@@ -119,29 +115,13 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 	// Public properties
 	public MapboxMap Map => _Map;
 
-	private int SelectedRegionId
-	{
-		get => _SelectedRegionId;
-		set => _SelectedRegionId = value;
-	}
+	private int SelectedRegionId { get; set; }
 
-	private int SelectedFuelId
-	{
-		get => _SelectedFuelId;
-		set => _SelectedFuelId = value;
-	}
+	private int SelectedFuelId { get; set; }
 
-	private string SelectedRegionName
-	{
-		get => _SelectedRegionName;
-		set => _SelectedRegionName = value;
-	}
+	private string SelectedRegionName { get; set; } = "";
 
-	private MapGeometry SelectedPoint
-	{
-		get => _SelectedPoint;
-		set => _SelectedPoint = value;
-	}
+	private MapGeometry SelectedPoint { get; set; } = new MapGeometry();
 	private SiteFeature SelectedSiteFeature { get; set; }
 	private MapGeometry _LastKnownUserPoint { get; set; }
 
@@ -324,7 +304,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 			// HandleSiteClick clears the selected site.
 			if (await _Map.GetZoom() > MinZoomLevel)
 			{
-				SelectedPoint = new MapGeometry("Point", (double)pointData.LngLat.Lng, (double)pointData.LngLat.Lat);
+				SelectedPoint = new MapGeometry("Point", pointData.LngLat.Lng, pointData.LngLat.Lat);
 
 				var queryOptions = new QueryRenderedFeaturesOptions
 				{
@@ -336,13 +316,13 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 				if (features.Length > 0)
 				{
 					var clickedRegion = features[0];
-					if (clickedRegion.Properties.RegionId != _SelectedRegionId)
+					if (clickedRegion.Properties.RegionId != SelectedRegionId)
 					{
-						var previousRegionId = _SelectedRegionId;
+						var previousRegionId = SelectedRegionId;
 						SelectedRegionId = clickedRegion.Properties.RegionId;
 						SelectedRegionName = clickedRegion.Properties.Name;
 
-						await ChangeSelectedRegion(previousRegionId, _SelectedRegionId, clickedRegion.Properties.Name);
+						await ChangeSelectedRegion(previousRegionId, SelectedRegionId, clickedRegion.Properties.Name);
 					}
 					// This returns true even when the same region is clicked again, so site lookup
 					// still runs inside an already selected region.
@@ -377,7 +357,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 
 			var zoomLevel = await _Map.GetZoom();
 
-			SelectedPoint = new MapGeometry("Point", (double)pointData.LngLat.Lng, (double)pointData.LngLat.Lat);
+			SelectedPoint = new MapGeometry("Point", pointData.LngLat.Lng, pointData.LngLat.Lat);
 
 			var features = await _Map.QueryRenderedFeatures<RegionFeature>(pointData.Point, new QueryRenderedFeaturesOptions { Layers = new[] { "counties" } });
 			if (features.Length != 0 && zoomLevel < ZoomLevelAfterRegionClick)
@@ -757,7 +737,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		{
 			// Price-band layers are inserted below the selected-site marker, and unselected
 			// regions below the selected region's layer, keeping the selection on top.
-			beforeId = $"Layer_userSelect"; //Ensure pricing region is behind main popup
+			beforeId = "Layer_userSelect"; //Ensure pricing region is behind main popup
 		}
 		else
 		{
@@ -818,7 +798,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 	{
 		// Bands always come from the selected region, even when building another region's source,
 		// so CalculatePriceBand colours every region by the selected region's bands.
-		var priceBandsForRegion = await _priceRegionHelper.GetPriceBands(_SelectedRegionId, SelectedFuelId);
+		var priceBandsForRegion = await _priceRegionHelper.GetPriceBands(SelectedRegionId, SelectedFuelId);
 		_SelectedRegionPriceBands = priceBandsForRegion?.PriceBands;
 
 		var sites = new SiteFeatureCollection
@@ -973,11 +953,9 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 
 	private static string FormatPrice(int? price)
 	{
-		var formattedPrice = price.HasValue
+		return price.HasValue
 			? ((decimal)price.Value / 10).ToString("###.0")
 			: "0";
-
-		return formattedPrice;
 	}
 
 	private async ValueTask<string> FormatFuelId(int? fuelId)
@@ -991,10 +969,8 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 
 		try
 		{
-			var fuelType = pricingMapConfig.FuelTypes
+			return pricingMapConfig.FuelTypes
 				.SingleOrDefault(ft => ft.FuelId == fuelId)?.Name;
-
-			return fuelType;
 		}
 		catch
 		{
@@ -1075,8 +1051,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 			}
 		}
 
-		var nearestSite = siteFeatures[topIndex];
-		return nearestSite;
+		return siteFeatures[topIndex];
 	}
 
 	private async Task<SiteLabel> GetPriceLabel(SiteLabel siteLabel, bool revealPrice)
@@ -1178,9 +1153,8 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 
 	private async Task<string> GetPriceBandLabel(int priceBandId)
 	{
-		var pricingMapBandData = await _priceRegionHelper.GetPriceBands(_SelectedRegionId, SelectedFuelId);
-		var priceBandLabel = SiteDetailsHelper.GetPriceBandLabel(priceBandId, pricingMapBandData.PriceBands);
-		return priceBandLabel;
+		var pricingMapBandData = await _priceRegionHelper.GetPriceBands(SelectedRegionId, SelectedFuelId);
+		return SiteDetailsHelper.GetPriceBandLabel(priceBandId, pricingMapBandData.PriceBands);
 	}
 
 	public async Task<PriceBandRegionEventCallback> FuelChange(PricingMapFuel fuel)
@@ -1234,7 +1208,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		if (!_settings.PriceBandsWholeOfCountry)
 		{
 			// Only refresh the selected region
-			var pricingRegion = await _priceRegionHelper.GetPricingRegion(_SelectedRegionId);
+			var pricingRegion = await _priceRegionHelper.GetPricingRegion(SelectedRegionId);
 			regionsToRefresh = new List<PricingRegion> { pricingRegion };
 		}
 		else if (!_displayedPriceBandLayers.IsEmpty)
@@ -1399,7 +1373,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 
 		// The region layer is removed before it is re-added, as this runs on each fuel, style and
 		// greyscale change.
-		await _Map.RemoveLayers(new[] { "priceBandRegionsLayer" });
+		await _Map.RemoveLayers(new[] { MapLayerStyleHelper.PriceBandRegionsLayer });
 
 		//Handle greyscale    
 		var greyScale = await _storageService.GetGreyScaleOption();
@@ -1427,7 +1401,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 			colourParams,
 			Settings.MinZoomLevel);
 
-		await _Map.AddLayerString("priceBandRegionsLayer", regionPricingPaintStyle);
+		await _Map.AddLayerString(MapLayerStyleHelper.PriceBandRegionsLayer, regionPricingPaintStyle);
 
 		// Send global pricebands to parent component
 		var pricebands = response.GlobalBands.Select(b => new PriceBand
@@ -1665,15 +1639,15 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 			GetLSName(LSNameEnum.LayerRegionPriceFiltered, regionId),
 			GetLSName(LSNameEnum.LayerRegion, regionId),
 			GetLSName(LSNameEnum.Layer, regionId),
-			$"Layer_userSelect_SiteFeature"
+			"Layer_userSelect_SiteFeature"
 		});
 
 		var greyScale = await _storageService.GetGreyScaleOption();
 		var markerStyle = greyScale ? MarkerStyle.Grey : MarkerStyle.Default;
 
-		await _Map.AddLayerString($"Layer_userSelect_SiteFeature", MapLayerStyleHelper.GetDotMapStyle(
-				$"Layer_userSelect_SiteFeature",
-				$"Source_userSelect_SiteFeature",
+		await _Map.AddLayerString("Layer_userSelect_SiteFeature", MapLayerStyleHelper.GetDotMapStyle(
+				"Layer_userSelect_SiteFeature",
+				"Source_userSelect_SiteFeature",
 				markerStyle,
 				Settings.MinZoomLevel),
 				false);
@@ -1683,7 +1657,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 
 	public async Task RefreshUserSelectedLayer()
 	{
-		await _Map.RemoveLayers(new[] { $"Layer_userSelect_SiteFeature" });
+		await _Map.RemoveLayers(new[] { "Layer_userSelect_SiteFeature" });
 
 		var greyScale = await _storageService.GetGreyScaleOption();
 		var markerStyle = greyScale ? MarkerStyle.Grey : MarkerStyle.Default;
@@ -1711,19 +1685,19 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 			Type = "vector"
 		};
 
-		await _Map.AddVectorSource("counties", vectorSource);
+		await _Map.AddVectorSource(MapLayerStyleHelper.CountiesSource, vectorSource);
 
 		var layer = new Layer
 		{
 			Id = "counties",
 			Type = "fill",
-			Source = "counties",
+			Source = MapLayerStyleHelper.CountiesSource,
 			SourceLayer = Settings.MapBoxRegionTileSet,
 			// MapPaint is more aggressive than these blue blocks so need to remove MapPaint first
 			Paint = new PaintFill
 			{
 				FillColor = "#0080ff",
-				FillOpacity = (decimal)0.3
+				FillOpacity = 0.3m
 			}
 		};
 
@@ -1734,7 +1708,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 
 	public async Task UpdateUserPosition(LngLat lngLat)
 	{
-		var userSelectedPoint = new MapGeometry("point", (double)lngLat.Lng, (double)lngLat.Lat);
+		var userSelectedPoint = new MapGeometry("point", lngLat.Lng, lngLat.Lat);
 
 		SelectedPoint = _LastKnownUserPoint = userSelectedPoint;
 	}

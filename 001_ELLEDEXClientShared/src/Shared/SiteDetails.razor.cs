@@ -124,8 +124,7 @@ public class SiteDetails: ComponentBase, IAsyncDisposable
 
         // The saved grey-scale option is read on every call, so the pin follows the stored
         // preference.
-        bool isGreyScaleMode = await _storageService.GetGreyScaleOption();
-        isGreyScale = isGreyScaleMode;
+        isGreyScale = await _storageService.GetGreyScaleOption();
 
         // A BrandLogoId of 0 picks the generic logo; otherwise the id gets the @2x suffix, e.g. 57
         // becomes "57@2x".

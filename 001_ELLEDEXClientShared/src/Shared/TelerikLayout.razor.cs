@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using ELLEDEX.Client.Shared.Resources;
@@ -6,9 +7,9 @@ using Telerik.Blazor.Components;
 
 namespace ELLEDEX.Client.Shared.Shared
 {
-    public class TelerikLayout: Microsoft.AspNetCore.Components.LayoutComponentBase
+    public class TelerikLayout: LayoutComponentBase
     {
-        [Microsoft.AspNetCore.Components.Inject]
+        [Inject]
         private IStringLocalizer<Global> _L { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -16,7 +17,7 @@ namespace ELLEDEX.Client.Shared.Shared
             // Every page body is wrapped in TelerikRootComponent, which Telerik components need as
             // an ancestor for their popups and shared settings.
             builder.OpenComponent<TelerikRootComponent>(0);
-            builder.AddAttribute(1, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)(content => content.AddContent(2, Body)));
+            builder.AddAttribute(1, "ChildContent", (RenderFragment)(content => content.AddContent(2, Body)));
             builder.CloseComponent();
         }
     }

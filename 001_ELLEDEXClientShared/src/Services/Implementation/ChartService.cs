@@ -1,5 +1,5 @@
 using ELLEDEX.Client.Shared.Services.Interface;
-using ELLEDEX.Shared.Models.Event;
+using ELLEDEX.Shared.Models.ChartModels;
 using ELLEDEX.Shared.Models.Forecast;
 using System.Net.Http.Json;
 
@@ -52,9 +52,7 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
 
             try
             {
-                var result = await _http.GetFromJsonAsync<DailyAvgGraphResponsePayload>("api/ElroZaApi/GetDailyAvgGraphData");
-
-                gData = result;
+                gData = await _http.GetFromJsonAsync<DailyAvgGraphResponsePayload>("api/ElroZaApi/GetDailyAvgGraphData");
                 Error = false;
 
             }
@@ -65,10 +63,10 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
                 // check; Error tells them the data is missing.
                 gData = new DailyAvgGraphResponsePayload()
                 {
-                    Cities = Enumerable.Empty<ELLEDEX.Shared.Models.ChartModels.City>(),
-                    Countries = Enumerable.Empty<ELLEDEX.Shared.Models.ChartModels.Country>(),
-                    Fuels = Enumerable.Empty<ELLEDEX.Shared.Models.ChartModels.Fuel>(),
-                    GraphData = Enumerable.Empty<ELLEDEX.Shared.Models.ChartModels.DailyAvgGraphPoint>()
+                    Cities = Enumerable.Empty<City>(),
+                    Countries = Enumerable.Empty<Country>(),
+                    Fuels = Enumerable.Empty<Fuel>(),
+                    GraphData = Enumerable.Empty<DailyAvgGraphPoint>()
                 };
             }
             return gData;
@@ -81,9 +79,7 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
 
             try
             {
-                var result = await _http.GetFromJsonAsync<RegionalCityAvgResponsePayload>("api/ElroZaApi/GetRegionalCityAvgData");
-
-                cAvg = result;
+                cAvg = await _http.GetFromJsonAsync<RegionalCityAvgResponsePayload>("api/ElroZaApi/GetRegionalCityAvgData");
                 Error = false;
             }
             catch (Exception)
@@ -92,7 +88,7 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
                 // Same empty-instead-of-null rule as the daily average graph.
                 cAvg = new RegionalCityAvgResponsePayload()
                 {
-                    Averages = Enumerable.Empty<ELLEDEX.Shared.Models.ChartModels.RegionalAverage>()
+                    Averages = Enumerable.Empty<RegionalAverage>()
                 };
             }
             return cAvg;

@@ -1,3 +1,4 @@
+using ELLEDEX.Client.Shared.Extensions;
 using ELLEDEX.Client.Shared.Services.Interface;
 using ELLEDEX.Shared.Models;
 using System.Net.Http.Json;
@@ -19,7 +20,7 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
 
         public async Task<bool> SendContactUs(ContactUsMsg contactUsMsg)
         {
-            var http = _httpClientFactory.CreateClient("ElroZa.Web.Server");
+            var http = _httpClientFactory.CreateClient(ServiceCollectionExtensions.ApiClientName);
             var result = await http.PostAsync("api/ContactUs/SendContactUs", JsonContent.Create(contactUsMsg));
             // Success needs both a success status and a body reading "true" in any case. The body
             // is read by blocking on Result.

@@ -23,7 +23,6 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
         private GeolocationPositionErrorCode _lastReceivedError;
         private DotNetObjectReference<GeolocationService> _dotNetReference;
         private int _geolocationWatchId = -1;
-        private DateTime? _lastReceivedTimeStamp;
         private readonly IJSRuntime JSRuntime;
         /// <summary>
         /// Each one-shot position request waits on its own completion source keyed by a fresh GUID,
@@ -85,8 +84,7 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
             if (_geolocationWatchId != -1)
                 await StopWatchingPosition();
 
-            var geolocationWatchId = await JSRuntime.InvokeAsync<int>("startWatchingPosition", _dotNetReference);
-            _geolocationWatchId = geolocationWatchId;
+            _geolocationWatchId = await JSRuntime.InvokeAsync<int>("startWatchingPosition", _dotNetReference);
         }
 
         public async Task StopWatchingPosition()

@@ -1,3 +1,4 @@
+using ELLEDEX.Client.Shared.Extensions;
 using ELLEDEX.Client.Shared.Services.Interface;
 using ELLEDEX.Shared.Models;
 using ELLEDEX.Shared.Models.Enum;
@@ -23,7 +24,7 @@ public class MMServerHttpAPI : IMMServerAPI, IDisposable
 
     public MMServerHttpAPI(IHttpClientFactory httpClientFactory, IHttpClientInterceptorService httpClientInterceptor)
     {
-        _http = httpClientFactory.CreateClient("ElroZa.Web.Server");
+        _http = httpClientFactory.CreateClient(ServiceCollectionExtensions.ApiClientName);
         _httpClientInterceptor = httpClientInterceptor;
     }
 
@@ -37,9 +38,7 @@ public class MMServerHttpAPI : IMMServerAPI, IDisposable
 
     public async Task<HttpResponseMessage> PostAsync(string uri, HttpContent content)
     {
-        var rslt = await _http.PostAsync(uri, content);
-
-        return rslt;
+        return await _http.PostAsync(uri, content);
     }
 
     public async Task<PriceRevealResponse> GetSitePrices(PriceRevealPayload payload)

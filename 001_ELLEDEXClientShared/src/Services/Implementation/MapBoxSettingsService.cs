@@ -1,6 +1,5 @@
 using ELLEDEX.Client.Shared.Services.Interface;
 using ELLEDEX.Shared.Models.Options;
-using System.Transactions;
 
 namespace ELLEDEX.Client.Shared.Services.Implementation
 {
@@ -44,15 +43,6 @@ namespace ELLEDEX.Client.Shared.Services.Implementation
         public double MinZoomLevel
         {
             get => applicationSettings.MinZoomLevel;
-        }
-
-        /// <summary>
-        /// Explicit interface implementation that forwards to the public MinZoomLevel, so both
-        /// paths return the same value.
-        /// </summary>
-        double IMapBoxSettingsService.MinZoomLevel
-        {
-            get => MinZoomLevel;
         }
 
         public string MapBoxRegionColors

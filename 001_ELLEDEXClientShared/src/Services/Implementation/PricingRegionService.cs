@@ -179,7 +179,7 @@ public class PricingRegionService : IPricingRegionService
             {
                 var priceBandRegionCity = await result.Content.ReadFromJsonAsync<PriceBandRegionCity>();
                 // A null body or a missing city id gives null, the same as a failed call.
-                return priceBandRegionCity?.GeoRegionCityId ?? null;
+                return priceBandRegionCity?.GeoRegionCityId;
             }
             catch (Exception)
             {

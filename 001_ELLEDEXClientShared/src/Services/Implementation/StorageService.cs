@@ -1,6 +1,5 @@
 using Blazor.Mapbox.Models;
 using Blazored.LocalStorage;
-using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using ELLEDEX.Client.Shared.Helper;
 using ELLEDEX.Client.Shared.Services.Interface;
@@ -38,8 +37,8 @@ public class StorageService : IStorageService
     private const string PriceRevealSignInKey = "PriceRevealSignInKey";
     private const string PriceEntrySignInKey = "PriceEntrySignInKey";
 
-    [Inject] private ILocalStorageService _localStorage { get; set; }
-    [Inject] private AuthenticationStateProvider _authProvider { get; set; }
+    private readonly ILocalStorageService _localStorage;
+    private readonly AuthenticationStateProvider _authProvider;
 
     /// <summary>
     /// This is read on every call, so a change in consent takes effect immediately.
@@ -48,7 +47,6 @@ public class StorageService : IStorageService
 
     public StorageService(ILocalStorageService localStorage, AuthenticationStateProvider authStateProvider, ICookieConsentService cookieConsentService)
     {
-        _cookieConsentService = cookieConsentService;
         _localStorage = localStorage;
         _authProvider = authStateProvider;
         _cookieConsentService = cookieConsentService;
@@ -180,8 +178,7 @@ public class StorageService : IStorageService
         // value.
         if (await _localStorage.ContainKeyAsync(MapStyleKey))
         {
-            var result = await _localStorage.GetItemAsync<MapStyle>(MapStyleKey);
-            return result;
+            return await _localStorage.GetItemAsync<MapStyle>(MapStyleKey);
         }
         return null;
     }

@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using ELLEDEX.Client.Shared.Resources;
+using MudBlazor;
 using MudBlazor.Utilities;
 
 namespace ELLEDEX.Client.Shared.Shared.Inputs;
@@ -54,7 +55,7 @@ public class MapLayerSelectionComponent : ComponentBase
 	public EventCallback UpdateDeviceSettingsCallBack { get; set; }
 
 	[Parameter]
-	public MudBlazor.Severity AlertSeverity { get; set; }
+	public Severity AlertSeverity { get; set; }
 
 	[Parameter]
 	public string? AlertMessage { get; set; }
@@ -113,9 +114,9 @@ public class MapLayerSelectionComponent : ComponentBase
 
 	protected override void BuildRenderTree(RenderTreeBuilder builder)
 	{
-		builder.OpenComponent<MudBlazor.MudGrid>(0);
+		builder.OpenComponent<MudGrid>(0);
 		builder.AddAttribute(1, "Spacing", 0);
-		builder.AddAttribute(2, "Justify", MudBlazor.Justify.Center);
+		builder.AddAttribute(2, "Justify", Justify.Center);
 		// The sequence numbers only need to stay fixed across renders for each call site, so the
 		// repeated numbers inside the loop are fine. Renumbering them between renders would stop
 		// the diff from matching elements.
@@ -125,15 +126,15 @@ public class MapLayerSelectionComponent : ComponentBase
 			// iteration's layer, so each tile reports its own Id.
 			foreach (var layer in MapLayers.Values)
 			{
-				gridBuilder.OpenComponent<MudBlazor.MudItem>(4);
+				gridBuilder.OpenComponent<MudItem>(4);
 				gridBuilder.AddAttribute(5, "xs", 5);
 				gridBuilder.AddAttribute(6, "sm", 4);
 				gridBuilder.AddAttribute(7, "Style", "max-width: 170px;");
 				gridBuilder.AddAttribute(8, "ChildContent", (RenderFragment)(itemBuilder =>
 				{
-					itemBuilder.OpenComponent<MudBlazor.MudImage>(9);
+					itemBuilder.OpenComponent<MudImage>(9);
 					itemBuilder.AddAttribute(10, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnChanged(layer.Id)));
-					itemBuilder.AddAttribute(11, "ObjectFit", MudBlazor.ObjectFit.Cover);
+					itemBuilder.AddAttribute(11, "ObjectFit", ObjectFit.Cover);
 					itemBuilder.AddAttribute(12, "Width", (int?)170);
 					itemBuilder.AddAttribute(13, "Height", (int?)110);
 					itemBuilder.AddAttribute(14, "Src", layer.Image);
@@ -147,21 +148,21 @@ public class MapLayerSelectionComponent : ComponentBase
 		}));
 		builder.CloseComponent();
 		builder.AddMarkupContent(18, "\r\n");
-		builder.OpenComponent<MudBlazor.MudStack>(19);
-		builder.AddAttribute(20, "AlignItems", (MudBlazor.AlignItems?)MudBlazor.AlignItems.Baseline);
-		builder.AddAttribute(21, "Justify", (MudBlazor.Justify?)MudBlazor.Justify.FlexEnd);
+		builder.OpenComponent<MudStack>(19);
+		builder.AddAttribute(20, "AlignItems", (AlignItems?)AlignItems.Baseline);
+		builder.AddAttribute(21, "Justify", (Justify?)Justify.FlexEnd);
 		builder.AddAttribute(22, "Class", "mr-3 profile-action-buttons-container");
 		builder.AddAttribute(23, "Spacing", 1);
 		builder.AddAttribute(24, "ChildContent", (RenderFragment)(stackBuilder =>
 		{
 			if (ShowAlert)
 			{
-				stackBuilder.OpenComponent<MudBlazor.MudAlert>(25);
+				stackBuilder.OpenComponent<MudAlert>(25);
 				stackBuilder.AddAttribute(26, "Class", "my-3");
 				stackBuilder.AddAttribute(27, "Severity", AlertSeverity);
-				stackBuilder.AddAttribute(28, "Variant", MudBlazor.Variant.Filled);
-				stackBuilder.AddAttribute(29, "CloseIconClicked", EventCallback.Factory.Create<MudBlazor.MudAlert>(this, HideAlert));
-				stackBuilder.AddAttribute(30, "ContentAlignment", MudBlazor.HorizontalAlignment.Center);
+				stackBuilder.AddAttribute(28, "Variant", Variant.Filled);
+				stackBuilder.AddAttribute(29, "CloseIconClicked", EventCallback.Factory.Create<MudAlert>(this, HideAlert));
+				stackBuilder.AddAttribute(30, "ContentAlignment", HorizontalAlignment.Center);
 				stackBuilder.AddAttribute(31, "ShowCloseIcon", true);
 				stackBuilder.AddAttribute(32, "ChildContent", (RenderFragment)(alertBuilder =>
 				{
@@ -170,9 +171,9 @@ public class MapLayerSelectionComponent : ComponentBase
 				stackBuilder.CloseComponent();
 			}
 
-			stackBuilder.OpenComponent<MudBlazor.MudButton>(34);
-			stackBuilder.AddAttribute(35, "Variant", MudBlazor.Variant.Filled);
-			stackBuilder.AddAttribute(36, "Color", MudBlazor.Color.Primary);
+			stackBuilder.OpenComponent<MudButton>(34);
+			stackBuilder.AddAttribute(35, "Variant", Variant.Filled);
+			stackBuilder.AddAttribute(36, "Color", Color.Primary);
 			// The button stays disabled while saving, so it cannot trigger a second update; the
 			// parent decides when saving ends.
 			stackBuilder.AddAttribute(37, "Disabled", ProcessingUpdateDeviceSettings);
@@ -182,13 +183,13 @@ public class MapLayerSelectionComponent : ComponentBase
 			{
 				if (ProcessingUpdateDeviceSettings)
 				{
-					buttonBuilder.OpenComponent<MudBlazor.MudProgressCircular>(41);
+					buttonBuilder.OpenComponent<MudProgressCircular>(41);
 					buttonBuilder.AddAttribute(42, "Class", "ms-n1");
-					buttonBuilder.AddAttribute(43, "Size", MudBlazor.Size.Small);
+					buttonBuilder.AddAttribute(43, "Size", Size.Small);
 					buttonBuilder.AddAttribute(44, "Indeterminate", true);
 					buttonBuilder.CloseComponent();
 					buttonBuilder.AddMarkupContent(45, "\r\n            ");
-					buttonBuilder.OpenComponent<MudBlazor.MudText>(46);
+					buttonBuilder.OpenComponent<MudText>(46);
 					buttonBuilder.AddAttribute(47, "Class", "ms-2");
 					buttonBuilder.AddAttribute(48, "ChildContent", (RenderFragment)(textBuilder =>
 					{
@@ -200,7 +201,7 @@ public class MapLayerSelectionComponent : ComponentBase
 					return;
 				}
 
-				buttonBuilder.OpenComponent<MudBlazor.MudText>(50);
+				buttonBuilder.OpenComponent<MudText>(50);
 				buttonBuilder.AddAttribute(51, "ChildContent", (RenderFragment)(textBuilder =>
 				{
 					textBuilder.AddContent(52, "Update");
