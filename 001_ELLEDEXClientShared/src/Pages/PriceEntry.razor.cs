@@ -17,7 +17,6 @@ using ELLEDEX.Shared.Models.Options;
 using ELLEDEX.Shared.Models.PriceEntry;
 using ELLEDEX.Client.Shared.Resources;
 using Microsoft.Extensions.Localization;
-using Telerik.DataSource.Extensions;
 
 namespace ELLEDEX.Client.Shared.Pages;
 
@@ -394,7 +393,7 @@ public partial class PriceEntry
                     fileContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(file.ContentType);
 
                     // Every photo goes into the same "files" part name, with its own file name.
-                    content.Add(content: fileContent, $"\"files\"", file.Name);
+                    content.Add(content: fileContent, "\"files\"", file.Name);
                 }
                 catch (IOException)
                 {

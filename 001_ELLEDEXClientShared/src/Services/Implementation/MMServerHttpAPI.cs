@@ -260,7 +260,7 @@ public class MMServerHttpAPI : IMMServerAPI, IDisposable
 
     public async Task<IDictionary<string, SupportedVersion>> GetVersions()
     {
-        var response = await _http.GetAsync($"api/ElroZaApi/GetVersions");
+        var response = await _http.GetAsync("api/ElroZaApi/GetVersions");
         if (response.StatusCode == HttpStatusCode.OK)
         {
             try
