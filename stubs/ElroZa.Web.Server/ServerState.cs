@@ -321,7 +321,7 @@ public class ServerState
     }
 
     public static ForecastRating Rating(double price, double mean) =>
-        price < mean * 0.995 ? ForecastRating.Good : price > mean * 1.005 ? ForecastRating.Bad : ForecastRating.Normal;
+        price < mean * 0.995 ? ForecastRating.Happy : price > mean * 1.005 ? ForecastRating.Sad : ForecastRating.Neutral;
 
     /// <summary>
     /// Each city's fuels carry an id of their own (city * 1000 + fuel), as the graph keys its
@@ -396,7 +396,7 @@ public class ServerState
             }
 
             (_verifiedEmails.TryGetValue(user.Id, out var emails) ? emails : _verifiedEmails[user.Id] = []).Add(sent.Email);
-            return EmailVerificationResultEnum.Valid;
+            return EmailVerificationResultEnum.Verified;
         }
     }
 

@@ -34,9 +34,9 @@ namespace ELLEDEX.Client.Shared.Helper
 
         public static string GetDotMapStyle(string layerId, string sourceId, MarkerStyle markerStyle, double? minZoom = null)
         {
-            // HighLowSame appends "-grey" to the PB property so the map looks up a grey variant of
+            // Grey appends "-grey" to the PB property so the map looks up a grey variant of
             // the same icon; those images must be registered on the map under both names.
-            string iconExpression = markerStyle == MarkerStyle.HighLowSame
+            string iconExpression = markerStyle == MarkerStyle.Grey
                 ? @"[""concat"",[""get"", ""PB""], ""-grey""]"
                 : @"[""get"", ""PB""]";
 
@@ -59,7 +59,7 @@ namespace ELLEDEX.Client.Shared.Helper
 
         public static string GetFilteredDotMapStyle(string layerId, string sourceId, double transparency, MarkerStyle markerStyle, double? minZoom = null)
         {
-            string iconExpression = markerStyle == MarkerStyle.HighLowSame
+            string iconExpression = markerStyle == MarkerStyle.Grey
                 ? @"[""concat"",[""get"", ""PB""], ""-grey""]"
                 : @"[""get"", ""PB""]";
 
@@ -150,7 +150,7 @@ namespace ELLEDEX.Client.Shared.Helper
         {
             // Price icons are named "price-" plus PB, optionally with "-grey", which is separate
             // from the plain dot icons.
-            string iconExpression = markerStyle == MarkerStyle.HighLowSame
+            string iconExpression = markerStyle == MarkerStyle.Grey
                 ? @"[""concat"",""price-"",[""get"", ""PB""], ""-grey""]"
                 : @"[""concat"",""price-"",[""get"", ""PB""]]";
 

@@ -485,7 +485,7 @@ namespace ELLEDEX.Client.Shared.Pages
 
         public async Task OnPriceRevealClicked(PriceRevealCallback priceReveal)
         {
-            await _pricingMap.RevealPrice(priceReveal.SiteId, priceReveal.bPublic, true);
+            await _pricingMap.RevealPrice(priceReveal.SiteId, priceReveal.Public, true);
         }
 
         public async Task OnGeoLocatorClicked()

@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using ELLEDEX.Client.Shared.Resources;
 using ELLEDEX.Shared.Models.ChartModels;
+using ELLEDEX.Shared.Models.Enum;
 using MudBlazor;
 
 namespace ELLEDEX.Client.Shared.Shared {
@@ -16,14 +17,14 @@ namespace ELLEDEX.Client.Shared.Shared {
         public Forecast Forecast { get; set; }
 
         /// <summary>
-        /// Maps the forecast rating to a bundled face image path. Any rating other than Bad, Normal
-        /// or Good yields an empty string, which is passed on as the image source.
+        /// Maps the forecast rating to a bundled face image path. Any rating other than Sad, Neutral
+        /// or Happy yields an empty string, which is passed on as the image source.
         /// </summary>
         private string GetFace() {
             return Forecast.Value switch {
-                ELLEDEX.Shared.Models.Enum.ForecastRating.Bad => "_content/ELLEDEX.Client.Shared/assets/faces/sad_face_200x200@4x.png",
-                ELLEDEX.Shared.Models.Enum.ForecastRating.Normal => "_content/ELLEDEX.Client.Shared/assets/faces/straight_face_200x200@4x.png",
-                ELLEDEX.Shared.Models.Enum.ForecastRating.Good => "_content/ELLEDEX.Client.Shared/assets/faces/happy_smile_200x200@4x.png",
+                ForecastRating.Sad => "_content/ELLEDEX.Client.Shared/assets/faces/sad_face_200x200@4x.png",
+                ForecastRating.Neutral => "_content/ELLEDEX.Client.Shared/assets/faces/straight_face_200x200@4x.png",
+                ForecastRating.Happy => "_content/ELLEDEX.Client.Shared/assets/faces/happy_smile_200x200@4x.png",
                 _ => "",
             };
         }

@@ -694,16 +694,16 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 			// Existing layers and sources for this region are removed first, so adding a source
 			// with the same name does not fail and no stale layer survives.
 			await RemoveLayer(region.PricingRegionId);
-			await _Map.AddJsonSource(GetLSName(LSNameEnum.Source, region.PricingRegionId), source.Sites.Data);
+			await _Map.AddJsonSource(GetLSName(LSNameEnum.DotsSource, region.PricingRegionId), source.Sites.Data);
 
 			if (IsPriceBand && source.FilteredSites != null)
 			{
-				await _Map.AddJsonSource(GetLSName(LSNameEnum.SourceRegionPriceFiltered, region.PricingRegionId), source.FilteredSites.Data);
+				await _Map.AddJsonSource(GetLSName(LSNameEnum.FilteredSource, region.PricingRegionId), source.FilteredSites.Data);
 			}
 
 			if (IsPriceBand)
 			{
-				await _Map.AddJsonSource(GetLSName(LSNameEnum.SourceRegion, region.PricingRegionId), source.SitesPrices.Data);
+				await _Map.AddJsonSource(GetLSName(LSNameEnum.PriceSource, region.PricingRegionId), source.SitesPrices.Data);
 			}
 
 			await AddDotLayers(region.PricingRegionId, IsPriceBand);
@@ -729,7 +729,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 	private async Task AddDotLayers(int regionId, bool IsPriceBand)
 	{
 		var greyScale = await _storageService.GetGreyScaleOption();
-		var markerStyle = greyScale ? MarkerStyle.Grey : MarkerStyle.Default;
+		var markerStyle = greyScale ? MarkerStyle.Grey : MarkerStyle.Color;
 		var enableCursorPointer = !_deviceInfoProvider.IsMauiApp() && await _breakpointService.IsBreakpointWithinWindowSizeAsync(Breakpoint.MdAndUp);
 
 		string beforeId;
@@ -750,9 +750,9 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 			// reflects only that region's filtered sites.
 			if (_HasFilteredLayer)
 			{
-				await _Map.AddLayerString(GetLSName(LSNameEnum.LayerRegionPriceFiltered, regionId), MapLayerStyleHelper.GetFilteredDotMapStyle(
-					GetLSName(LSNameEnum.LayerRegionPriceFiltered, regionId),
-					GetLSName(LSNameEnum.SourceRegionPriceFiltered, regionId),
+				await _Map.AddLayerString(GetLSName(LSNameEnum.FilteredLayer, regionId), MapLayerStyleHelper.GetFilteredDotMapStyle(
+					GetLSName(LSNameEnum.FilteredLayer, regionId),
+					GetLSName(LSNameEnum.FilteredSource, regionId),
 					0.2, markerStyle, Settings.MinZoomLevel),
 					false, beforeId);
 			}
@@ -764,8 +764,8 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 				enableCursorPointer, beforeId);
 
 			await _Map.AddLayerString($"Layer_{regionId}_Price", MapLayerStyleHelper.GetPriceMapStyle(
-				GetLSName(LSNameEnum.LayerRegion, regionId),
-				GetLSName(LSNameEnum.SourceRegion, regionId),
+				GetLSName(LSNameEnum.PriceLayer, regionId),
+				GetLSName(LSNameEnum.PriceSource, regionId),
 				markerStyle, Settings.MinZoomLevel),
 				false);
 		}
@@ -784,12 +784,12 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 	{
 		return layerSourceNameEnum switch
 		{
-			LSNameEnum.LayerRegion => $"Layer_{regionId}_Price",
-			LSNameEnum.SourceRegion => $"Source_{regionId}_Price",
-			LSNameEnum.Layer => $"Layer_{regionId}",
-			LSNameEnum.Source => $"Source_{regionId}",
-			LSNameEnum.LayerRegionPriceFiltered => $"LayerFiltered_{regionId}",
-			LSNameEnum.SourceRegionPriceFiltered => $"SourceFiltered_{regionId}",
+			LSNameEnum.PriceLayer => $"Layer_{regionId}_Price",
+			LSNameEnum.PriceSource => $"Source_{regionId}_Price",
+			LSNameEnum.DotsLayer => $"Layer_{regionId}",
+			LSNameEnum.DotsSource => $"Source_{regionId}",
+			LSNameEnum.FilteredLayer => $"LayerFiltered_{regionId}",
+			LSNameEnum.FilteredSource => $"SourceFiltered_{regionId}",
 			_ => "",
 		};
 	}
@@ -1108,7 +1108,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		return siteLabel;
 	}
 
-	public async Task<bool> RevealPrice(int SiteId, bool bPublic, bool reveal)
+	public async Task<bool> RevealPrice(int SiteId, bool isPublic, bool reveal)
 	{
 		var priceBand = SelectedSiteFeature?.SiteProperties.PriceBand;
 		var timestamp = SelectedSiteFeature?.SiteProperties.TimeStamp;
@@ -1123,7 +1123,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		var siteLabel = new SiteLabel
 		{
 			SiteId = SiteId,
-			Public = bPublic,
+			Public = isPublic,
 			PriceBand = (int)priceBand
 		};
 
@@ -1133,7 +1133,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		{
 			Price = siteLabel.Price,
 			TransactionDate = siteLabel.TransactionDate ?? timestamp,
-			Public = bPublic,
+			Public = isPublic,
 			QuotaRemaining = siteLabel.QuotaRemaining,
 			QuotaUsed = siteLabel.QuotaUsed,
 			PriceBand = priceBand,
@@ -1616,15 +1616,15 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 	{
 		// Layers are removed before their sources, since a source in use by a layer cannot be
 		// removed.
-		var layersToRemove = new[] { GetLSName(LSNameEnum.LayerRegionPriceFiltered, regionId),
-							GetLSName(LSNameEnum.LayerRegion, regionId),
-							GetLSName(LSNameEnum.Layer, regionId) };
+		var layersToRemove = new[] { GetLSName(LSNameEnum.FilteredLayer, regionId),
+							GetLSName(LSNameEnum.PriceLayer, regionId),
+							GetLSName(LSNameEnum.DotsLayer, regionId) };
 
 		await _Map.RemoveLayers(layersToRemove);
 
-		var sourcesToRemove = new[] { GetLSName(LSNameEnum.SourceRegionPriceFiltered, regionId),
-							GetLSName(LSNameEnum.Source, regionId),
-							GetLSName(LSNameEnum.SourceRegion, regionId)};
+		var sourcesToRemove = new[] { GetLSName(LSNameEnum.FilteredSource, regionId),
+							GetLSName(LSNameEnum.DotsSource, regionId),
+							GetLSName(LSNameEnum.PriceSource, regionId)};
 
 		await _Map.RemoveSources(sourcesToRemove);
 	}
@@ -1636,14 +1636,14 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 	public async Task RefreshLayer(int regionId)
 	{
 		await _Map.RemoveLayers(new[] {
-			GetLSName(LSNameEnum.LayerRegionPriceFiltered, regionId),
-			GetLSName(LSNameEnum.LayerRegion, regionId),
-			GetLSName(LSNameEnum.Layer, regionId),
+			GetLSName(LSNameEnum.FilteredLayer, regionId),
+			GetLSName(LSNameEnum.PriceLayer, regionId),
+			GetLSName(LSNameEnum.DotsLayer, regionId),
 			"Layer_userSelect_SiteFeature"
 		});
 
 		var greyScale = await _storageService.GetGreyScaleOption();
-		var markerStyle = greyScale ? MarkerStyle.Grey : MarkerStyle.Default;
+		var markerStyle = greyScale ? MarkerStyle.Grey : MarkerStyle.Color;
 
 		await _Map.AddLayerString("Layer_userSelect_SiteFeature", MapLayerStyleHelper.GetDotMapStyle(
 				"Layer_userSelect_SiteFeature",
@@ -1660,7 +1660,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		await _Map.RemoveLayers(new[] { "Layer_userSelect_SiteFeature" });
 
 		var greyScale = await _storageService.GetGreyScaleOption();
-		var markerStyle = greyScale ? MarkerStyle.Grey : MarkerStyle.Default;
+		var markerStyle = greyScale ? MarkerStyle.Grey : MarkerStyle.Color;
 
 		await _Map.AddLayerString("Layer_userSelect_SiteFeature", MapLayerStyleHelper.GetDotMapStyle(
 			"Layer_userSelect_SiteFeature",
@@ -1806,7 +1806,7 @@ public class PricingMapComponent : ComponentBase, IAsyncDisposable
 		if (loadLayer)
 		{
 			var greyScale = await _storageService.GetGreyScaleOption();
-			var markerStyle = greyScale ? MarkerStyle.Grey : MarkerStyle.Default;
+			var markerStyle = greyScale ? MarkerStyle.Grey : MarkerStyle.Color;
 
 			await _Map.AddLayerString($"Layer_{layerKey}", MapLayerStyleHelper.GetSiteSelectedStyle(
 				$"Layer_{layerKey}",

@@ -188,7 +188,7 @@ public class SiteDetails: ComponentBase, IAsyncDisposable
     public async Task HandlePriceRevealClick()
     {
         PriceRevealCallback callback = new PriceRevealCallback();
-        callback.bPublic = Public;
+        callback.Public = Public;
         callback.SiteId = SiteId;
         await OnPriceRevealClicked.InvokeAsync(callback);
     }

@@ -9,8 +9,5 @@ public enum EmailVerificationResultEnum
     Expired = 1,
     Invalid = 2,
     Cancelled = 3,
-    Issue = 4,
-    Valid = Verified,
-    Canceled = Cancelled,
-    Error = Issue
+    Issue = 4
 }

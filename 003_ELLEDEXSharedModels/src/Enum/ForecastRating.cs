@@ -7,8 +7,5 @@ public enum ForecastRating
 {
     Sad = -1,
     Neutral = 0,
-    Happy = 1,
-    Bad = Sad,
-    Normal = Neutral,
-    Good = Happy
+    Happy = 1
 }

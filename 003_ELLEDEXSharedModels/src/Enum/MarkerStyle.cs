@@ -6,7 +6,5 @@ namespace ELLEDEX.Shared.Models.Enum;
 public enum MarkerStyle
 {
     Color,
-    Grey,
-    Default = Color,
-    HighLowSame = Grey
+    Grey
 }

@@ -25,7 +25,7 @@ public class ForecastChartResponsePayload
     public int AveragePrice { get; set; }
 
     /// <summary>
-    /// Full name used because this namespace does not hold a Forecast type.
+    /// Full name used because Forecast alone names this namespace.
     /// </summary>
     public IEnumerable<ELLEDEX.Shared.Models.ChartModels.Forecast> Forecast { get; set; }
 

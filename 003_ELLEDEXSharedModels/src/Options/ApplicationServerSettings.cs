@@ -30,10 +30,7 @@ public class ApplicationServerSettings
 
     public string PriceEntryApplicationKey { get; set; } = default!;
 
-    /// <summary>
-    /// default! on an int is just 0.
-    /// </summary>
-    public int PricingChartGeoRegionLevel { get; set; } = default!;
+    public int PricingChartGeoRegionLevel { get; set; }
 
     /// <summary>
     /// Empty by default rather than null, so callers can enumerate it without a check.

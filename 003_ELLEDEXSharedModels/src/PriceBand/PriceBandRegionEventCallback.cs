@@ -6,7 +6,7 @@ namespace ELLEDEX.Shared.Models.PriceBand;
 public class PriceBandRegionEventCallback
 {
     public PriceBandRegionEventCallback(int regionId, string regionName, int fuelId, 
-        List<ELLEDEX.Shared.Models.PriceBand.PriceBand> priceBands)
+        List<PriceBand> priceBands)
     {
         RegionId = regionId;
         RegionName = regionName;

@@ -10,11 +10,5 @@ public enum LSNameEnum
     DotsLayer,
     DotsSource,
     FilteredLayer,
-    FilteredSource,
-    LayerRegion = PriceLayer,
-    SourceRegion = PriceSource,
-    Layer = DotsLayer,
-    Source = DotsSource,
-    LayerRegionPriceFiltered = FilteredLayer,
-    SourceRegionPriceFiltered = FilteredSource
+    FilteredSource
 }

@@ -3,5 +3,5 @@ namespace ELLEDEX.Shared.Models.Site;
 public class PriceRevealCallback
 {
     public int SiteId { get; set; }
-    public bool bPublic { get; set; }
+    public bool Public { get; set; }
 }

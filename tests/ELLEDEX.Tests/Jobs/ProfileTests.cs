@@ -27,7 +27,7 @@ public class ProfileTests
 
         Assert.Equal(UpdateProfileResultEnum.EmailInvalidCode, await server.UpdateUserProfile(edit));
         Assert.True(await server.SendEmailVerification(edit.Email, CultureInfo.InvariantCulture));
-        Assert.Equal(EmailVerificationResultEnum.Valid, (await server.IsEmailVerificationCodeValid(LastCode(app))).Result);
+        Assert.Equal(EmailVerificationResultEnum.Verified, (await server.IsEmailVerificationCodeValid(LastCode(app))).Result);
         Assert.Equal(UpdateProfileResultEnum.Success, await server.UpdateUserProfile(edit));
 
         var user = await server.GetUser();

@@ -224,16 +224,16 @@ public class MMServerHttpAPI : IMMServerAPI, IDisposable
             {
                 var payl = await response.Content.ReadFromJsonAsync<EmailVerificationResponse>();
 
-                return payl ?? new EmailVerificationResponse(EmailVerificationResultEnum.Error);
+                return payl ?? new EmailVerificationResponse(EmailVerificationResultEnum.Issue);
             }
             catch
             {
-                return new EmailVerificationResponse(EmailVerificationResultEnum.Error);
+                return new EmailVerificationResponse(EmailVerificationResultEnum.Issue);
             }
         }
         else
         {
-            return new EmailVerificationResponse(EmailVerificationResultEnum.Error);
+            return new EmailVerificationResponse(EmailVerificationResultEnum.Issue);
         }
     }
 

@@ -145,7 +145,7 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
 
                 switch (result.Result)
                 {
-                    case EmailVerificationResultEnum.Valid:
+                    case EmailVerificationResultEnum.Verified:
                         // Only a valid code closes the dialog; every other result keeps it open
                         // with an alert so the user can retry.
                         MudDialog.Close(result);
@@ -182,7 +182,7 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
 
         /// <summary>
         /// Opens the dialog for the given email and waits for it to close. Closing it without a
-        /// valid code is reported as Canceled, and a close with no response as Invalid, so callers
+        /// valid code is reported as Cancelled, and a close with no response as Invalid, so callers
         /// never see null.
         /// </summary>
         public static async Task<EmailVerificationResponse?> Show(IDialogService dialogService, string email)
@@ -204,7 +204,7 @@ namespace ELLEDEX.Client.Shared.Shared.Dialogs
 
             if (dialogResult.Canceled)
             {
-                return new EmailVerificationResponse(EmailVerificationResultEnum.Canceled);
+                return new EmailVerificationResponse(EmailVerificationResultEnum.Cancelled);
             }
 
             return dialogResult.Data as EmailVerificationResponse ?? new EmailVerificationResponse(EmailVerificationResultEnum.Invalid);

@@ -77,7 +77,7 @@ public class ProfileAccount : ComponentBase
         if (_email != _user.Email)
         {
             var verification = await EmailVerificationDialog.Show(DialogService, _email);
-            if (verification?.Result != EmailVerificationResultEnum.Valid)
+            if (verification?.Result != EmailVerificationResultEnum.Verified)
             {
                 return;
             }
