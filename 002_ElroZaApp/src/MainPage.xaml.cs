@@ -17,7 +17,7 @@ using Sentry;
 
 namespace ElroZaApp;
 
-public partial class MainPage : global::Microsoft.Maui.Controls.ContentPage
+public partial class MainPage : ContentPage
 {
 	
 	public MainPage()

@@ -9,9 +9,7 @@ namespace ElroZaApp.Services
         /// Always reports Desktop, so the shared interface lays itself out as it would on a desktop
         /// browser.
         /// </summary>
-        private DeviceType deviceType { get; set; } = DeviceType.Desktop;
-
-        public DeviceType GetDeviceType() => deviceType;
+        public DeviceType GetDeviceType() => DeviceType.Desktop;
 
 
         public bool IsMauiApp() => true;
