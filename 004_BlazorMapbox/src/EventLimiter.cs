@@ -7,13 +7,6 @@ public sealed class EventLimiter
     private bool _hasWaiting;
     private TaskCompletionSource<bool> _completionSource;
 
-    public EventLimiter()
-    {
-        _isRunning = false;
-        _hasWaiting = false;
-        _completionSource = null;
-    }
-
     /// <summary>
     /// A caller that gets true must call Complete exactly once when done. A caller that gets false
     /// must not call it.
@@ -34,7 +27,7 @@ public sealed class EventLimiter
             if (!_isRunning)
             {
                 _isRunning = true;
-                return Task.FromResult<bool>(true);
+                return Task.FromResult(true);
             }
 
             // Create a new singleton and schedule execution
