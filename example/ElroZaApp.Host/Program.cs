@@ -2,13 +2,15 @@
 // 002's embedded settings (this machine's appsettings.json and the command line override them),
 // makes MauiProgram's registrations through the same extension methods, with the sign-in
 // stand-in for MobileAuthorisationService and the library's GeolocationService for
-// MauiGeolocationService, and shows Main in #app of its host page, as the BlazorWebView does.
+// MauiGeolocationService, and shows Main in #app of its host page, as the BlazorWebView does;
+// it registers the query value supplier that BlazorWebView brings and AddServerSideBlazor does not.
 using ELLEDEX.Client.Shared.Extensions;
 using ELLEDEX.Client.Shared.Services.Implementation;
 using ELLEDEX.Client.Shared.Services.Interface;
 using ELLEDEX.Shared.Models.Options;
 using ElroZaApp;
 using ElroZaApp.Services;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
@@ -39,6 +41,7 @@ builder.Services.AddMauiHybridServices(builder.Configuration);
 builder.Services.AddMauiHybridHttpClient(builder.Configuration["ApiUrl"]);
 
 builder.Services.AddServerSideBlazor(options => options.RootComponents.RegisterForJavaScript<Main>("main"));
+builder.Services.AddSupplyValueFromQueryProvider();
 
 var app = builder.Build();
 app.UseStaticFiles();
