@@ -310,22 +310,29 @@ public partial class DailyAvgGraph
             // still recomputed from it.
             _displayedFuel.TryAdd(_selectedFuel, _displayedFuel.Count() + 1);
 
-            // Pads the axis 5% below the lowest price and 5% above the highest, truncated to int:
-            // a minimum of 150.4 gives 142 and a maximum of 180.0 gives 189. A fuel with no priced
-            // points leaves the range as it is.
-            if (_graphPointsData[_selectedFuel.FuelId].Any())
-            {
-                var minValue = (int)(_graphPointsData[_selectedFuel.FuelId].MinBy(cp => cp.Value).Value * 0.95);
-                var maxValue = (int)(_graphPointsData[_selectedFuel.FuelId].MaxBy(cp => cp.Value).Value * 1.05);
-
-                // Zero stands for "no axis range yet", so the first fuel added always sets the
-                // minimum; afterwards the range only widens and never shrinks until Clear All
-                // resets both bounds to zero.
-                _minYAxis = minValue < _minYAxis || _minYAxis == 0 ? minValue : _minYAxis;
-                _maxYAxis = maxValue > _maxYAxis ? maxValue : _maxYAxis;
-            }
+            WidenYAxis(_selectedFuel.FuelId);
 
             await SaveToStorage();
+        }
+    }
+
+    /// <summary>
+    /// Pads the axis 5% below the lowest price and 5% above the highest, truncated to int: a
+    /// minimum of 150.4 gives 142 and a maximum of 180.0 gives 189. A fuel with no priced points
+    /// leaves the range as it is.
+    /// </summary>
+    private void WidenYAxis(int fuelId)
+    {
+        if (_graphPointsData[fuelId].Any())
+        {
+            var minValue = (int)(_graphPointsData[fuelId].MinBy(cp => cp.Value).Value * 0.95);
+            var maxValue = (int)(_graphPointsData[fuelId].MaxBy(cp => cp.Value).Value * 1.05);
+
+            // Zero stands for "no axis range yet", so the first fuel added always sets the
+            // minimum; afterwards the range only widens and never shrinks until Clear All resets
+            // both bounds to zero.
+            _minYAxis = minValue < _minYAxis || _minYAxis == 0 ? minValue : _minYAxis;
+            _maxYAxis = maxValue > _maxYAxis ? maxValue : _maxYAxis;
         }
     }
 
@@ -521,14 +528,7 @@ public partial class DailyAvgGraph
                     // keys are unique fuel ids.
                     _displayedFuel.Add(fuel, kvp.Value);
 
-                    if (_graphPointsData[fuel.FuelId].Any())
-                    {
-                        var minValue = (int)(_graphPointsData[fuel.FuelId].MinBy(cp => cp.Value).Value * 0.95);
-                        var maxValue = (int)(_graphPointsData[fuel.FuelId].MaxBy(cp => cp.Value).Value * 1.05);
-
-                        _minYAxis = minValue < _minYAxis || _minYAxis == 0 ? minValue : _minYAxis;
-                        _maxYAxis = maxValue > _maxYAxis ? maxValue : _maxYAxis;
-                    }
+                    WidenYAxis(fuel.FuelId);
                 }
             }
         }

@@ -97,13 +97,19 @@ public class SingleSelect<T> : ComponentBase {
         // why the cast to T holds.
         var result = await Dialog.Show<SingleSelectDialog<T>>(Label, parameters, options).Result;
 
-        // Value is assigned before the callbacks so the label shows the new text on the next
-        // render. ValueChanged runs before OnSelectChange.
         if (!result.Canceled) {
-            Value = (T)result.Data;
-            await ValueChanged.InvokeAsync(Value);
-            OnSelectChange?.Invoke(Value);
+            await SetValue((T)result.Data);
         }
+    }
+
+    /// <summary>
+    /// Reports a pick from the dialog or the dropdown. Value is assigned before the callbacks so
+    /// the label shows the new text on the next render. ValueChanged runs before OnSelectChange.
+    /// </summary>
+    private async Task SetValue(T value) {
+        Value = value;
+        await ValueChanged.InvokeAsync(Value);
+        OnSelectChange?.Invoke(Value);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder) {
@@ -124,11 +130,7 @@ public class SingleSelect<T> : ComponentBase {
             selectBuilder.AddAttribute(7, "Variant", Variant.Outlined);
             // A pick in the dropdown is reported as the dialog reports it.
             selectBuilder.AddAttribute(44, "Value", Value);
-            selectBuilder.AddAttribute(45, "ValueChanged", EventCallback.Factory.Create<T>(this, async value => {
-                Value = value;
-                await ValueChanged.InvokeAsync(Value);
-                OnSelectChange?.Invoke(Value);
-            }));
+            selectBuilder.AddAttribute(45, "ValueChanged", EventCallback.Factory.Create<T>(this, SetValue));
             selectBuilder.AddAttribute(8, "ChildContent", (RenderFragment)(itemsBuilder => {
                 foreach (var row in Data) {
                     itemsBuilder.OpenComponent<MudSelectItem<T>>(9);
