@@ -25,6 +25,7 @@ public class MapboxMap : ComponentBase, IAsyncDisposable
     private readonly List<IDisposable> _references = [];
     private IJSObjectReference? _module;
     private DotNetObjectReference<MapboxMap>? _selfReference;
+    private bool _disposed;
 
     [Inject]
     private IJSRuntime JS { get; set; } = default!;
@@ -77,7 +78,14 @@ public class MapboxMap : ComponentBase, IAsyncDisposable
             return;
         }
 
-        _module = await JS.InvokeAsync<IJSObjectReference>("import", "./_content/Blazor.Mapbox/mapbox.js");
+        var module = await JS.InvokeAsync<IJSObjectReference>("import", "./_content/Blazor.Mapbox/mapbox.js");
+        if (_disposed)
+        {
+            // The page was left while the module loaded: its div is gone, so no map is made.
+            return;
+        }
+
+        _module = module;
         _selfReference = DotNetObjectReference.Create(this);
         var center = Options.Center ?? [StartingLng, StartingLat];
         await _module.InvokeVoidAsync("create", _id, _selfReference, AccessToken, new
@@ -116,9 +124,13 @@ public class MapboxMap : ComponentBase, IAsyncDisposable
 
     public Task ResizeWithSiteDetails() => Invoke("resize");
 
-    public async Task<double> GetZoom() => await _module!.InvokeAsync<double>("getZoom", _id);
+    /// <summary>
+    /// GetZoom, GetCenter and QueryRenderedFeatures answer as a map with nothing to show (zoom 0,
+    /// no centre, no features) once the map is disposed, as the void calls are ignored then.
+    /// </summary>
+    public async Task<double> GetZoom() => _module == null ? 0 : await _module.InvokeAsync<double>("getZoom", _id);
 
-    public async Task<LngLat> GetCenter() => await _module!.InvokeAsync<LngLat>("getCenter", _id);
+    public async Task<LngLat?> GetCenter() => _module == null ? null : await _module.InvokeAsync<LngLat>("getCenter", _id);
 
     public Task<T[]> QueryRenderedFeatures<T>(Point point, QueryRenderedFeaturesOptions options) =>
         Query<T>(new[] { point.X, point.Y }, false, options);
@@ -165,7 +177,12 @@ public class MapboxMap : ComponentBase, IAsyncDisposable
 
     private async Task<T[]> Query<T>(double[]? at, bool isLngLat, QueryRenderedFeaturesOptions options)
     {
-        var json = await _module!.InvokeAsync<string>("queryRenderedFeatures", _id, at, isLngLat, options.Layers);
+        if (_module == null)
+        {
+            return [];
+        }
+
+        var json = await _module.InvokeAsync<string>("queryRenderedFeatures", _id, at, isLngLat, options.Layers);
         return JsonSerializer.Deserialize<T[]>(json) ?? [];
     }
 
@@ -181,6 +198,7 @@ public class MapboxMap : ComponentBase, IAsyncDisposable
 
     public async ValueTask DisposeAsync()
     {
+        _disposed = true;
         try
         {
             if (_module != null)

@@ -1,5 +1,10 @@
 using Blazor.Mapbox;
 using Blazor.Mapbox.Events;
+using Blazor.Mapbox.Models;
+using Bunit;
+using ELLEDEX.Tests.Harness;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.JSInterop;
 
 namespace ELLEDEX.Tests.Mapbox;
 
@@ -39,5 +44,37 @@ public class MapboxPlumbingTests
         Assert.Equal(-27.47f, received.LngLat.Lat);
         Assert.Equal(20, received.Point.Y);
         Assert.Equal(1, calls);
+    }
+
+    [Fact]
+    public async Task MapboxMap_LeftWhileItsModuleLoads_MakesNoMapAndAnswersAsAnEmptyMap()
+    {
+        await using var context = new BunitContext();
+        var import = new PendingImport();
+        context.Services.AddSingleton<IJSRuntime>(import);
+        var map = context.Render<MapboxMap>();
+        var module = new MapModule();
+
+        await map.InvokeAsync(map.Instance.DisposeAsync().AsTask);
+        import.Module.SetResult(module);
+        await map.InvokeAsync(() => { });
+
+        Assert.DoesNotContain(module.Calls, c => c.Identifier == "create");
+        Assert.Equal(0, await map.Instance.GetZoom());
+        Assert.Null(await map.Instance.GetCenter());
+        Assert.Empty(await map.Instance.QueryRenderedFeatures<object>(new LngLat(153.02f, -27.47f), new QueryRenderedFeaturesOptions()));
+    }
+
+    /// <summary>
+    /// A page whose import of the map's module has not answered yet.
+    /// </summary>
+    private sealed class PendingImport : IJSRuntime
+    {
+        public TaskCompletionSource<IJSObjectReference> Module { get; } = new();
+
+        public ValueTask<TValue> InvokeAsync<TValue>(string identifier, object?[]? args) => new((Task<TValue>)(object)Module.Task);
+
+        public ValueTask<TValue> InvokeAsync<TValue>(string identifier, CancellationToken cancellationToken, object?[]? args) =>
+            InvokeAsync<TValue>(identifier, args);
     }
 }
