@@ -124,13 +124,9 @@ public class MapboxMap : ComponentBase, IAsyncDisposable
 
     public Task ResizeWithSiteDetails() => Invoke("resize");
 
-    /// <summary>
-    /// GetZoom, GetCenter and QueryRenderedFeatures answer as a map with nothing to show (zoom 0,
-    /// no centre, no features) once the map is disposed, as the void calls are ignored then.
-    /// </summary>
-    public async Task<double> GetZoom() => _module == null ? 0 : await _module.InvokeAsync<double>("getZoom", _id);
+    public Task<double> GetZoom() => Answer(0d, "getZoom");
 
-    public async Task<LngLat?> GetCenter() => _module == null ? null : await _module.InvokeAsync<LngLat>("getCenter", _id);
+    public Task<LngLat?> GetCenter() => Answer<LngLat?>(null, "getCenter");
 
     public Task<T[]> QueryRenderedFeatures<T>(Point point, QueryRenderedFeaturesOptions options) =>
         Query<T>(new[] { point.X, point.Y }, false, options);
@@ -177,12 +173,7 @@ public class MapboxMap : ComponentBase, IAsyncDisposable
 
     private async Task<T[]> Query<T>(double[]? at, bool isLngLat, QueryRenderedFeaturesOptions options)
     {
-        if (_module == null)
-        {
-            return [];
-        }
-
-        var json = await _module.InvokeAsync<string>("queryRenderedFeatures", _id, at, isLngLat, options.Layers);
+        var json = await Answer("[]", "queryRenderedFeatures", at, isLngLat, options.Layers);
         return JsonSerializer.Deserialize<T[]>(json) ?? [];
     }
 
@@ -195,6 +186,13 @@ public class MapboxMap : ComponentBase, IAsyncDisposable
 
         await _module.InvokeVoidAsync(identifier, [_id, .. args]);
     }
+
+    /// <summary>
+    /// Once the map is disposed, a call that answers gives whenDisposed, as a map with nothing to
+    /// show would (zoom 0, no centre, no features).
+    /// </summary>
+    private async Task<T> Answer<T>(T whenDisposed, string identifier, params object?[] args) =>
+        _module == null ? whenDisposed : await _module.InvokeAsync<T>(identifier, [_id, .. args]);
 
     public async ValueTask DisposeAsync()
     {
